@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Theme/BackgroundTheme")]
+public class BackgroundThemeAccessor : InventoryItemAccessor
+{
+	public GameObject background;
+}

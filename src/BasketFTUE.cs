@@ -1,0 +1,13 @@
+using Core.Audio;
+using Core.Utils;
+using UnityEngine;
+
+public class BasketFTUE : MonoBehaviour
+{
+	public void OnContinuePressed()
+	{
+		MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT, Channel.FX);
+		MonoSingleton<FTUEManager>.Instance.RemoveBucketFTUE();
+		MonoSingleton<SaveHelpers>.Instance.SetViewedBucketFTUE();
+	}
+}

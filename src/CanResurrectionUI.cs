@@ -1,0 +1,211 @@
+/*
+ * Runs the revive panel: SetActivity opens it and Update then drives a five-second countdown that
+ * drains a radial mask, fades in the decline button after one second, enables it after three and
+ * declines at five. Accepting mutes sound and requests a rewarded ad whose callbacks either revive
+ * the run or decline; declining logs an event and ends the game through the peg spawner.
+ */
+using UnityEngine;
+using UnityEngine.UI;
+
+public class CanResurrectionUI : MonoBehaviour
+{
+
+    private static CanResurrectionUI _instance = null;
+    
+    public Button m_YesButton;
+    public Button m_NoButton;
+    public GameObject g_ResurrectionUI;                     //复活UI面板
+    public Image m_Mask;
+
+    private float m_Time = 0;
+    private int m_Times = 0;
+    private float m_ConstantNum = 0;
+
+    public bool m_IsStart = false;
+
+    private Text m_NoBntText;
+    private float m_TextColorInitNum = 0;                   //文本显示背景色透明度初始值
+
+    private bool m_TextGradient = true;                     //文本显示渐变
+    
+    /// <summary>
+    /// Guards ButtonYesEvent against repeat clicks; it is cleared on accept and set back once an ad
+    /// callback runs or the ad cannot be shown.
+    /// </summary>
+    private bool m_ClickOne = true;
+
+    public CanResurrectionUI() { }
+
+    public static CanResurrectionUI Instance()
+    {
+        return _instance;
+    }
+
+    private void Awake()
+    {
+        _instance = this;
+        m_YesButton.onClick.AddListener(ButtonYesEvent);
+        m_NoButton.onClick.AddListener(ButtonNoEvent);
+
+        // Expects a child named Text with a Text component under the decline button.
+        m_NoBntText = m_NoButton.transform.Find("Text").GetComponent<Text>();
+    }
+
+    public void GameReset()
+    {
+        m_NoButton.gameObject.SetActive(false);
+        m_NoButton.interactable = false;                    //让按钮不可用
+        m_Mask.fillAmount = 1;
+        m_Time = 0;
+        m_Times = 1;
+        // With 1/2.4 ≈ 0.417 s per step and m_Times starting at 1, the mask loses 0.085 at about
+        // 0.42 s, 0.83 s, 1.25 s and so on, about twelve steps by five seconds.
+        m_ConstantNum = 1f / 2.4f;                                 //计算出一格时间
+        m_NoBntText.color = new Color(0, 1, 1, 1);          //按钮文本
+        m_TextGradient = true;
+        m_TextColorInitNum = 0;
+    }
+
+    void Update()
+    {
+        if (m_IsStart)
+        {
+            //更新面板时间
+            {
+                m_Time += Time.deltaTime;
+                //更新剩余时间
+                if (m_Time >= m_ConstantNum * m_Times)
+                {
+                    m_Times++;
+                    m_Mask.fillAmount -= 0.085f;
+                }
+
+                //文本设置渐变显示
+                if (m_Time >= 1 && m_TextGradient == true)
+                {
+                    //渐变显示
+                    m_NoButton.gameObject.SetActive(true);
+                    // Alpha rises by deltaTime·255/280 per frame, about 0.91 per second, so it
+                    // reaches 140/255 ≈ 0.55 roughly 0.6 s after the fade starts, near 1.6 s into
+                    // the countdown.
+                    m_NoBntText.color = new Color(255, 255, 255, m_TextColorInitNum += Time.deltaTime / 2f / (140f / 255f) );
+                    if (m_NoBntText.color.a >= 140f / 255f)
+                    {
+                        m_TextGradient = false;                
+                    }
+                }
+            }
+
+            //取消按钮可点击
+            if (m_Time > 3f)
+            {
+                m_NoButton.interactable = true;
+            }
+
+            //结束复活
+            if (m_Time > 5f)
+            {
+                // Timing out counts as declining; ButtonNoEvent already closes the panel and
+                // clears m_IsStart through SetActivity.
+                ButtonNoEvent();
+                m_IsStart = false;
+            }
+        }
+    }
+
+    //更新复活UI面板状态
+    public void SetActivity(bool IsActivity)
+    {
+        g_ResurrectionUI.SetActive(IsActivity);
+        m_IsStart = IsActivity;
+        // GameReset runs on both show and hide, so each showing starts from a full mask and a
+        // hidden, disabled decline button.
+        GameReset();
+    }
+
+    public void ButtonYesEvent()
+    {
+        if(m_ClickOne == false)
+        {
+            return;
+        }
+
+        #region 通知
+        //通知游戏数据统计以及后端分析
+        m_ClickOne = false;
+        // Stops the countdown so it cannot auto-decline while the ad is pending.
+        m_IsStart = false;
+        bool _aodioActive = false;
+        EventPush.PushEvent("video_continue");
+        #endregion
+
+        #region 关闭音频
+        GameManager.Instance.m_LookAd = false;
+        if (Core.Audio.AudioManager.Instance.AudioEnabled)
+        {
+            Core.Audio.AudioManager.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_OFF, 0, 1f);
+            Core.Audio.AudioManager.Instance.SetAudioEnable(false, true, true);
+            _aodioActive = true;
+        }
+        #endregion
+
+        // Both callbacks share _aodioActive, so sound is turned back on only if it was on before
+        // the ad; the first callback continues the run, the second takes the decline path.
+        if (!TTAD.instance.ShowRewardAd(()=>
+        {
+            #region 开启声音
+            if (_aodioActive)
+            {
+                Core.Audio.AudioManager.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_ON, 0, 1f);
+                Core.Audio.AudioManager.Instance.SetAudioEnable(true, true, true);
+                _aodioActive = false;
+            }
+            #endregion
+            SetActivity(false);                                 //关闭复活面板
+            GameManager.Instance.m_pegSpawner.GameOverResurrection();
+
+            #region 继续游戏
+            EventPush.PushEvent("video_continue_success");
+            GameManager.Instance.m_LookAd = true;
+            m_ClickOne = true;
+            #endregion
+        }, () =>
+        {
+            #region 开启声音
+            if (_aodioActive)
+            {
+                Core.Audio.AudioManager.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_ON, 0, 1f);
+                Core.Audio.AudioManager.Instance.SetAudioEnable(true, true, true);
+                _aodioActive = false;
+            }
+            #endregion
+
+            SetActivity(false);                                 //关闭复活面板
+            GameManager.Instance.m_LookAd = true;
+            ButtonNoEvent();
+            m_ClickOne = true;
+        }))
+        {
+            // When the ad cannot be shown, the panel stays open with its countdown stopped and
+            // clicks are allowed again.
+            FTUEManager.Instance.CreatemNoNetworkGOFTUE(1);
+
+            GameManager.Instance.m_LookAd = true;
+            m_ClickOne = true;
+        }
+    }
+
+    public void ButtonNoEvent()
+    {
+        #region 通知
+        //通知游戏数据统计以及后端分析
+        EventPush.PushEvent("no_thanks");
+        #endregion
+
+        GameManager.Instance.m_pegSpawner.GameOverNotResurrection();
+        SetActivity(false);                                 //关闭复活面板
+    }
+
+    
+
+}

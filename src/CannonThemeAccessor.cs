@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Theme/CannonTheme")]
+public class CannonThemeAccessor : InventoryItemAccessor
+{
+	public GameObject cannon;
+}

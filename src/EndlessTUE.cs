@@ -1,0 +1,25 @@
+using UnityEngine;
+using Core.Utils;
+using Core.Localisation;
+using Core.Audio;
+using Core.Prefs;
+using UnityEngine.UI;
+public class EndlessTUE : MonoBehaviour {
+
+    [SerializeField] Text m_text;
+
+    public void Init(int m_time)
+    {
+        m_text.text = TextManager.Get("NewText.tishi1");
+        if (m_time == 1)
+            m_text.text = TextManager.Get("NewText.tishi2");
+    }
+    
+    public void OnContinuePressed()
+    {
+        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT, Channel.FX);
+        MonoSingleton<FTUEManager>.Instance.RemoveEndlessFTUE();
+        MonoSingleton<GameManager>.Instance.SetCannonInteractionAllowed(true);
+
+    }
+}

@@ -1,0 +1,10 @@
+using LanneVik;
+using Core.Utils;
+using UnityEngine;
+
+namespace Evrario.Market
+{
+    public class InventoryItems
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MoreLevelsPopup : MonoBehaviour
+{
+    public void OnPressed( )
+    {
+        Destroy( gameObject );
+    }
+}

@@ -1,0 +1,7 @@
+public class PlinkoCustomiseScreen : CustomiseScreen {
+	protected override void Start()
+	{
+		base.Start();
+		HideXPBar(false);
+	}
+}
