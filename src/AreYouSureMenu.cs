@@ -3,7 +3,6 @@ using Core.Audio;
 using Core.Events;
 using Core.Localisation;
 using Core.Utils;
-using Evrario.AWSExternal;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -180,7 +180,7 @@ public class CannonController : PlinkoCore.PlinkoBaseBehaviour, Cannon.IDelegate
 						Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot (AudioClips.POWERUP_CANNON_REPLACED, 2);
 					}
 
-					if (MonoSingleton<GameManager>.Instance.IsPowerUpAlwaysOn() && MonoSingleton<GameManager>.Instance.GetGameType () == GameManager.GameType.DIRECT) {
+					if (MonoSingleton<GameManager>.Instance.IsPowerUpAlwaysOn() && MonoSingleton<GameManager>.Instance.GetGameType () == GameManager.GameType.ENDLESS) {
 						GameEvents.SendPowerUpWonEvent ();
 					}
 

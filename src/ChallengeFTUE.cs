@@ -19,7 +19,7 @@ public class ChallengeFTUE : MonoBehaviour
 
     public void OnContinuePressed()
     {
-        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT, Channel.FX);
+        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT, AudioChannels.CHANNEL_SFX);
         MonoSingleton<FTUEManager>.Instance.RemoveChallengeFTUE();
         MonoSingleton<SaveHelpers>.Instance.SetViewedChallengeFTUE();
     }

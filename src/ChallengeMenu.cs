@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Core.Utils;
-using EvrarioIAP;
 using PlinkoServerObject;
-using PowerTools;
 using UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -40,9 +38,9 @@ public class ChallengeMenu : XPBarScreen
         m_XPBarGO.ShowToolTip();
 
         GeneralEvents.SystemBackPressed += AndroidBackButtonPressed;
-        if (!MonoSingleton<AudioManager>.Instance.GetChannel(Channel.MUSIC_CHANNEL).GetAudioSource().isPlaying)
+        if (!MonoSingleton<AudioManager>.Instance.GetChannel(AudioChannels.CHANNEL_MUSIC).GetAudioSource().isPlaying)
         {
-            MonoSingleton<AudioManager>.Instance.Play(AudioClips.BALL_BLAST_MENU_BG, Channel.MUSIC_CHANNEL);
+            MonoSingleton<AudioManager>.Instance.Play(AudioClips.BALL_BLAST_MENU_BG, AudioChannels.CHANNEL_MUSIC);
         }
     }
 
@@ -69,11 +67,11 @@ public class ChallengeMenu : XPBarScreen
         int highestUnlockedLevel = MonoSingleton<SaveHelpers>.Instance.HighestChallengeLevel();
         float yPos = 0f;
 
-        List<Level> levels = MonoSingleton<LevelManager>.Instance.GetLevels();
+        List<PlinkoServerObject.Level> levels = MonoSingleton<LevelManager>.Instance.GetLevels();
 
         for (int i = 0; i < levels.Count; i++)
         {
-            Level level = levels[i];
+            PlinkoServerObject.Level level = levels[i];
 
             GameObject newLevelSelect = Instantiate(m_LevelSelectPrefab);
             newLevelSelect.transform.SetParent(m_grid.transform, false);
@@ -123,10 +121,10 @@ public class ChallengeMenu : XPBarScreen
 
     public void LevelSelected(int levelIndex)
     {
-        MonoSingleton<AudioManager>.Instance.Stop(Channel.MUSIC_CHANNEL);
+        MonoSingleton<AudioManager>.Instance.Stop(AudioChannels.CHANNEL_MUSIC);
         MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT);
 
-        Level level = MonoSingleton<LevelManager>.Instance.GetLevelFromIndex(levelIndex);
+        PlinkoServerObject.Level level = MonoSingleton<LevelManager>.Instance.GetLevelFromIndex(levelIndex);
         MonoSingleton<LevelManager>.Instance.SetCurrentLevel(levelIndex);
 
         if (level != null)

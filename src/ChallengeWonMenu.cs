@@ -1,7 +1,6 @@
 using Core.Audio;
 using Core.Utils;
 using Core.XP;
-using PlinkoCrossPromotion;
 using UnityEngine;
 using UnityEngine.UI;
 using Core.Localisation;

@@ -2,7 +2,6 @@ using UnityEngine;
 using Core.Utils;
 using Core.Localisation;
 using Core.Audio;
-using Core.Prefs;
 using UnityEngine.UI;
 public class EndlessTUE : MonoBehaviour {
 
@@ -17,7 +16,7 @@ public class EndlessTUE : MonoBehaviour {
     
     public void OnContinuePressed()
     {
-        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT, Channel.FX);
+        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT, AudioChannels.CHANNEL_SFX);
         MonoSingleton<FTUEManager>.Instance.RemoveEndlessFTUE();
         MonoSingleton<GameManager>.Instance.SetCannonInteractionAllowed(true);
 

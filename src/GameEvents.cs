@@ -118,25 +118,25 @@ public class GameEvents
             // changes what EventPush receives for that unlock.
             switch (powerType)
             {
-                case GameManager.PowerUpType.SHOTGUN:
+                case GameManager.PowerUpType.CANNON_SHOTGUN:
                     EventPush.PushEvent("shotgun_unlocked");
                 break;
-                case GameManager.PowerUpType.EXTRA_AIM:
+                case GameManager.PowerUpType.CANNON_EXTRA_AIM:
                     EventPush.PushEvent("extra_aim_unlocked");
                 break;
-                case GameManager.PowerUpType.EXPLOSIVE:
+                case GameManager.PowerUpType.CANNON_EXPLOSIVE:
                     EventPush.PushEvent("explosive_shot_unlocked");
                 break;
-                case GameManager.PowerUpType.LASERSHOT:
+                case GameManager.PowerUpType.CANNON_LASER:
                     EventPush.PushEvent("laser_shot_unlocked");
                 break;
-                case GameManager.PowerUpType.BUMPERBACKET:
+                case GameManager.PowerUpType.BASKET_BUMPER:
                     EventPush.PushEvent("bumper_bucket_unlocked");
                 break;
-                case GameManager.PowerUpType.XLBUCKET:
+                case GameManager.PowerUpType.BASKET_XL:
                     EventPush.PushEvent("XLBucket_cunlocked");
                 break;
-                case GameManager.PowerUpType.NOBUDGE:
+                case GameManager.PowerUpType.NO_BUDGE:
                     EventPush.PushEvent("No_Budge_unlocked");
                 break;
             }

@@ -640,6 +640,11 @@ public class GameManager : MonoSingleton<GameManager>
 
     private void ShowFTUE(bool inGame=false)
     {
+        m_tutorial = Instantiate(m_prefabTutorial, m_canvas.transform, false).GetComponent<Tutorial>();
+        if (inGame)
+            m_tutorial.PlayInGameFTUE();
+        else
+            m_tutorial.Config();
     }
 
     public void LoadChallengeLevel(PlinkoServerObject.Level level)

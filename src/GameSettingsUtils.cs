@@ -2,7 +2,6 @@ using Core;
 using Core.Localisation;
 using Core.Utils;
 using UnityEngine;
-using UnityEngine.Analytics;
 
 public class GameSettingsUtils : Core.Utils.MonoSingleton<GameSettingsUtils>
 {

@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class LevelManager : MonoSingleton<LevelManager>
 {
-    List<Level> m_levels;
+    List<PlinkoServerObject.Level> m_levels;
 
     private int m_currentLevel;
 
@@ -26,16 +26,16 @@ public class LevelManager : MonoSingleton<LevelManager>
 
     private void ProcessLevelsToList()
     {
-        m_levels = new List<Level>(m_levelScriptable.levels.levels);
+        m_levels = new List<PlinkoServerObject.Level>(m_levelScriptable.levels.levels);
     }
 
 
-    public List<Level> GetLevels()
+    public List<PlinkoServerObject.Level> GetLevels()
     {
         return m_levels;
     }
 
-    public Level GetLevelFromIndex(int index)
+    public PlinkoServerObject.Level GetLevelFromIndex(int index)
     {
         return m_levels[index];
     }
@@ -62,7 +62,7 @@ public class LevelManager : MonoSingleton<LevelManager>
     {
         if (!HasCompletedLevelPreviously())
         {
-            Level level = m_levels[m_currentLevel];
+            PlinkoServerObject.Level level = m_levels[m_currentLevel];
             return level.xpEarned;
         }
 

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Core.Utils;
-using Core.Data;
-using Core.Analytics;
 
 [CreateAssetMenu]
 public class Levels : ScriptableObject

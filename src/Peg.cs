@@ -2,7 +2,6 @@ using Core.Utils;
 using Core.Audio;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Rendering;
 using System;
 
 public class Peg : PlinkoCore.PlinkoBaseBehaviour

@@ -11,7 +11,7 @@ using Core.Events;
 using Core.Localisation;
 using Core.Utils;
 using Evrario.Market;
-using PlinkoSystems;
+using static PlinkoSystems;
 using UI;
 using UnityEngine;
 

@@ -163,25 +163,25 @@ public class PowerUpSelectionRandomiser : PowerUpSelection
 		GameEvents.SendPowerUpSelectedEvent((GameManager.PowerUpType)m_chosenPowerup, false);
 		switch (m_chosenPowerup)
         {
-            case (int)GameManager.PowerUpType.SHOTGUN:
+            case (int)GameManager.PowerUpType.CANNON_SHOTGUN:
 				EventPush.PushEvent("shotgun_click");
                 break;
-            case (int)GameManager.PowerUpType.EXTRA_AIM:
+            case (int)GameManager.PowerUpType.CANNON_EXTRA_AIM:
 				EventPush.PushEvent("extra_aim_click");
                 break;
-            case (int)GameManager.PowerUpType.SLOW_AND_STEADY:
+            case (int)GameManager.PowerUpType.CANNON_EXPLOSIVE:
 				EventPush.PushEvent("explosive_shot_click");
                 break;
-            case (int)GameManager.PowerUpType.LASER_AIM:
+            case (int)GameManager.PowerUpType.CANNON_LASER:
 				EventPush.PushEvent("laser_shot_click");
                 break;
-            case (int)GameManager.PowerUpType.BUMPER_BUCKET:
+            case (int)GameManager.PowerUpType.BASKET_BUMPER:
 				EventPush.PushEvent("bumper_bucket_click");
                 break;
-            case (int)GameManager.PowerUpType.XL_BUCKET:
+            case (int)GameManager.PowerUpType.BASKET_XL:
 				EventPush.PushEvent("XLBucket_click");
                 break;
-            case (int)GameManager.PowerUpType.DOUBLE_GOLD:
+            case (int)GameManager.PowerUpType.NO_BUDGE:
 				EventPush.PushEvent("No_Budge_click");
                 break;
         }

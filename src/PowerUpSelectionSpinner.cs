@@ -4,14 +4,10 @@ using System.Collections.Generic;
 using Core.Utils;
 using Core.Audio;
 using UnityEngine;
-using UniRx;
 using Core.Localisation;
 using UI;
-using DG.Tweening;
 using PlinkoServerObject;
 using UnityEngine.UI;
-using UnityEngine.Analytics;
-using GameAnalyticsSDK;
 
 public class PowerUpSelectionSpinner : PowerUpSelection {
 
@@ -159,6 +155,7 @@ public class PowerUpSelectionSpinner : PowerUpSelection {
 
 	void HandlePowerUpPicked() {
 		m_selectedCallback (m_chosenPowerUpType);
+		GameEvents.SendPowerUpSelectedEvent (m_chosenPowerUpType, false);
 
 		var powerupType = m_chosenPowerUpType.ToString ();
 		powerupType.ToLower ();

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Core.Utils;
-using Core.Data;
 
 public class ScriptableAccessor : MonoSingleton<ScriptableAccessor>
 {

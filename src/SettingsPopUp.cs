@@ -1,18 +1,14 @@
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using Core.Utils;
 using Core.Audio;
-using UniRx;
 
-using UnityEngine.Analytics;
 using UnityEngine.UI;
 
 using Core.Localisation;
 using Core.Utils;
 using Core.Audio;
-using UniRx;
 using System;
 
 public class SettingsPopUp : MonoBehaviour {

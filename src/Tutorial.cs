@@ -1,5 +1,4 @@
 using UnityEngine;
-using DG.Tweening;
 using Core.Utils;
 using Core.Audio;
 using Core;

@@ -388,7 +388,7 @@ public class XPRewardScreen : UI.Screen
                 // closes through Hide, and the no-network FTUE is created.
                 MonoSingleton<GameManager>.Instance.SetCannonInteractionAllowed(false);
                 Hide();
-                MonoSingleton<FTUEManager>.Instance.CreatemNoNetworkGOFTUE();
+                MonoSingleton<FTUEManager>.Instance.CreatemNoNetworkGOFTUE(-1);
             }
         }
     }

@@ -9,7 +9,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Core.Analytic;
 using Core.Utils;
 using UnityEngine;
 using UnityEngine.Audio;

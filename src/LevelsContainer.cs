@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class LevelsContainer
+{
+	public PlinkoServerObject.Level[] levels;
+}
