@@ -21,7 +21,7 @@ namespace UnityEngine
         {
             protected override JsonContract CreateContract(Type t)
             {
-                var c = Object.Custom(t) && typeof(IEnumerable).IsAssignableFrom(t) ? CreateObjectContract(t) : base.CreateContract(t);
+                var c = !t.IsArray && Object.Custom(t) && typeof(IEnumerable).IsAssignableFrom(t) ? CreateObjectContract(t) : base.CreateContract(t);
                 if (c is JsonObjectContract o && t.IsClass && !t.IsAbstract) { o.DefaultCreator = () => Object.New(t); o.DefaultCreatorNonPublic = false; }
                 if (typeof(ISerializationCallbackReceiver).IsAssignableFrom(t))
                 {
