@@ -2,6 +2,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using Core.Audio;
+using Core.Utils;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -24,6 +26,15 @@ namespace PlinkoHost
                 sb.Append(owner.GetType().Name).Append(": ").AppendLine(string.Join(" ", parts));
             }
             World(sb);
+            var mixer = MonoSingleton<AudioManager>.HasInstance ? AudioManager.Instance.GetAudioMixer() : null;
+            if (mixer != null && mixer.currentSnapshot != null)
+            {
+                sb.AppendLine("sound " + (mixer.currentSnapshot.name == "None" ? "off" : "on") + " (mixer " + mixer.currentSnapshot.name + ")");
+            }
+            if (Time.timeScale == 0f)
+            {
+                sb.AppendLine("time stopped");
+            }
             return sb.ToString();
         }
 
