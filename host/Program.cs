@@ -68,6 +68,10 @@ namespace PlinkoHost
             {
                 return Show.Text();
             }
+            if (w[0] == "demo")
+            {
+                return Components.Demo(w);
+            }
             string err;
             try
             {

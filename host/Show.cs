@@ -93,21 +93,36 @@ namespace PlinkoHost
             if (cannon != null)
             {
                 float angle = ((Transform)Get(cannon, "m_rotationRoot")).eulerAngles.z;
-                sb.AppendLine("cannon " + cannon.GetCannonType() + " balls " + ((TMP_Text)Get(cannon, "m_text")).text + " angle " + Mathf.RoundToInt(angle > 180 ? angle - 360 : angle));
+                sb.AppendLine("cannon " + cannon.GetCannonType() + " balls " + ((TMP_Text)Get(cannon, "m_text")).text + " angle " + Mathf.RoundToInt(angle > 180 ? angle - 360 : angle)
+                    + " spawns " + ((Transform[])Get(cannon, "m_spawnPos")).Length + " arc " + string.Join("/", ((LineRenderer[])Get(cannon, "m_lineRenderer")).Select(l => l.positionCount)));
             }
+            sb.Append(Xp.Themes(level, cannon));
             var basket = (Basket)Get(level.GetBasketController(), "m_activeBasket");
             if (basket != null)
             {
                 sb.AppendLine("basket " + basket.GetType().Name + " " + Get(basket, "m_count"));
             }
+            if (Scene.Spawner.IsNoBudgeActive())
+            {
+                sb.AppendLine("no budge: pegs stay");
+            }
             foreach (var p in Hits.Pegs().OrderByDescending(p => p.GetPosY()).ThenBy(p => p.GetPosX()))
             {
-                sb.AppendLine("peg " + p.GetPosY() + " " + p.GetPosX() + " " + p.GetPegType() + " " + p.GetValue() + (p.GetIsAwaitingDeath() ? " dying" : ""));
+                sb.AppendLine("peg " + p.GetPosY() + " " + p.GetPosX() + " " + p.GetPegType() + " " + p.GetValue() + (p.GetIsAwaitingDeath() ? " dying" : p.GetComponent<Collider2D>().enabled ? "" : " held")
+                    + (p is PegSpinner ? " turn " + Mathf.RoundToInt(p.transform.eulerAngles.z) + (Core.Audio.AudioManager.Instance.GetAudioSourceForChannel((int)AudioRepetitionHandler.RepetitionTypes.PEG_SPINNING).isPlaying ? " loop" : "") : "") + (p.GetComponentInChildren<DeathPegVFX>() != null ? " hit-vfx" : ""));
+            }
+            foreach (var f in Object.FindObjectsOfType<Forcefield>())
+            {
+                sb.AppendLine("forcefield " + f.GetGridPosY() + " " + f.GetGridPosX() + " x " + f.transform.position.x.ToString("0.0"));
             }
             foreach (var b in Hits.Balls())
             {
                 var pos = b.transform.position;
-                sb.AppendLine("ball " + pos.x.ToString("0.0") + " " + pos.y.ToString("0.0"));
+                sb.AppendLine("ball " + pos.x.ToString("0.0") + " " + pos.y.ToString("0.0") + " speed " + b.GetComponent<Rigidbody2D>().velocity.magnitude.ToString("0.0") + " size " + b.transform.localScale.x.ToString("0.0#") + (b is ExplosiveBall ? " explosive" : ""));
+            }
+            foreach (var l in Object.FindObjectsOfType<LaserBeam>())
+            {
+                sb.AppendLine("laser " + l.transform.position.x.ToString("0.0") + " " + l.transform.position.y.ToString("0.0") + (l.GetComponent<Rigidbody2D>().isKinematic ? " charging" : " firing"));
             }
         }
     }

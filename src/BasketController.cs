@@ -143,6 +143,17 @@ public class BasketController : PlinkoBaseBehaviour
 
             if (Core.Utils.MonoSingleton<GameManager>.Instance.GetRoundNumber() >= m_saveState.m_levelForBonusCannon)
             {
+                if (!onlyCustom && !specialAvailable)
+                {
+                    shouldSwitchBasket = true;
+                    ChangeBasket(m_prefabBasketBonus);
+                    m_basketType = BasketType.BONUS;
+                    SetNewLevelForBonusRound();
+                    if (!MonoSingleton<SaveHelpers>.Instance.GetHasSeenBucketFTUE())
+                    {
+                        MonoSingleton<FTUEManager>.Instance.CreateBucketFTUE();
+                    }
+                }
             }
             else if (m_activeBasket.ShouldSpecialBasketBeRemoved() == true)
             {

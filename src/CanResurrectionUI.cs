@@ -186,9 +186,13 @@ public class CanResurrectionUI : MonoBehaviour
             m_ClickOne = true;
         }))
         {
-            // When the ad cannot be shown, the panel stays open with its countdown stopped and
-            // clicks are allowed again.
+            // When the ad cannot be shown, the panel stays open with its countdown stopped,
+            // clicks are allowed again and the sound muted for the ad comes back.
             FTUEManager.Instance.CreatemNoNetworkGOFTUE(1);
+            if (_aodioActive)
+            {
+                Core.Audio.AudioManager.Instance.SetAudioEnable(true, true, true);
+            }
 
             GameManager.Instance.m_LookAd = true;
             m_ClickOne = true;

@@ -497,7 +497,7 @@ public class GameManager : MonoSingleton<GameManager>
 
 		if( m_tutorial != null )
 		{
-			Destroy( m_tutorial );
+			Destroy( m_tutorial.gameObject );
 		}
         m_gameplayScreen.TryShowFirstRoundsFTUE();
 		MonoSingleton<SaveHelpers>.Instance.ClearEndlessHighscore();

@@ -113,13 +113,21 @@ namespace UnityEngine
         internal static Coroutine Start(Coroutine c)
         {
             s_coroutines.Add(c);
+            return Step(c);
+        }
+
+        // Steps c and queues it behind the routines that yielded before it: Unity resumes equal waits in yield order.
+        static Coroutine Step(Coroutine c)
+        {
             c.Step();
+            s_coroutines.Remove(c);
+            s_coroutines.Add(c);
             return c;
         }
 
         static void Resume(int phase)
         {
-            foreach (var c in s_coroutines.ToArray()) if (c.Ready(phase)) c.Step();
+            foreach (var c in s_coroutines.ToArray()) if (c.Ready(phase)) Step(c);
             s_coroutines.RemoveAll(c => c.m_done);
         }
 
