@@ -642,9 +642,13 @@ public class GameManager : MonoSingleton<GameManager>
     {
         m_tutorial = Instantiate(m_prefabTutorial, m_canvas.transform, false).GetComponent<Tutorial>();
         if (inGame)
+        {
             m_tutorial.PlayInGameFTUE();
+        }
         else
+        {
             m_tutorial.Config();
+        }
     }
 
     public void LoadChallengeLevel(PlinkoServerObject.Level level)
