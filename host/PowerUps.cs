@@ -124,6 +124,7 @@ namespace PlinkoHost
                 var buttons = Panel(g, "Buttons", false);
                 Button(buttons, "Use", r, "OnUsePowerupPressed", "Use (watch video)");
                 var again = Button(buttons, "SpinAgain", r, "OnSpinAgainPressed", "Spin again").gameObject;
+                again.SetActive(false);
                 Button(buttons, "Close", r, "Hide");
                 Set(r, "m_buttons", items, "m_spinAgainButton", again, "m_confirmOrSpinAgainButtons", buttons);
             });

@@ -149,7 +149,7 @@ namespace PlinkoHost
         }
     }
 
-    // The physics engine's part: collisions and triggers between the oldest live ball and what it meets.
+    // The physics engine's part: collisions and triggers between the oldest live ball (collider on) and what it meets.
     public static class Hits
     {
         public static List<Ball> Balls()
@@ -168,7 +168,8 @@ namespace PlinkoHost
         public static string Execute(string[] w)
         {
             var level = Scene.Game.GetLevel();
-            var balls = Balls();
+            // The physics engine sends nothing to a disabled collider (an exploding ball switches its own off).
+            var balls = Balls().Where(b => b.GetComponent<Collider2D>().enabled).ToList();
             if (level == null || balls.Count == 0)
             {
                 return "no ball in play";

@@ -149,9 +149,9 @@ public class BasketController : PlinkoBaseBehaviour
                     ChangeBasket(m_prefabBasketBonus);
                     m_basketType = BasketType.BONUS;
                     SetNewLevelForBonusRound();
-                    if (!MonoSingleton<SaveHelpers>.Instance.GetHasSeenBucketFTUE())
+                    if (!Core.Utils.MonoSingleton<SaveHelpers>.Instance.GetHasSeenBucketFTUE())
                     {
-                        MonoSingleton<FTUEManager>.Instance.CreateBucketFTUE();
+                        Core.Utils.MonoSingleton<FTUEManager>.Instance.CreateBucketFTUE();
                     }
                 }
             }

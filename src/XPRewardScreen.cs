@@ -254,6 +254,7 @@ public class XPRewardScreen : UI.Screen
         bool conditionsMet = numberOfLefts > 1 && !m_rerolled && Application.internetReachability != NetworkReachability.NotReachable;
         if (conditionsMet)
         {
+            m_rerollButton.SetActive(true);
             bool shitAdsAreShownToPlayer = false;
             return shitAdsAreShownToPlayer;
         }
@@ -384,8 +385,13 @@ public class XPRewardScreen : UI.Screen
                     EventPush.PushEvent("loot_box_open");
                 }))
             {
-                // When ShowRewardAd returns false, cannon interaction is turned off, the screen
-                // closes through Hide, and the no-network FTUE is created.
+                // When ShowRewardAd returns false, the sound muted for the ad comes back, cannon
+                // interaction is turned off, the screen closes through Hide, and the no-network FTUE
+                // is created.
+                if (_aodioActive)
+                {
+                    MonoSingleton<AudioManager>.Instance.SetAudioEnable(true, true, true);
+                }
                 MonoSingleton<GameManager>.Instance.SetCannonInteractionAllowed(false);
                 Hide();
                 MonoSingleton<FTUEManager>.Instance.CreatemNoNetworkGOFTUE(-1);

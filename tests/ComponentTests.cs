@@ -1,6 +1,8 @@
 // Job 17: scene components and example scripts, run in the start's scene through its `demo` command.
+using System;
 using System.IO;
 using System.Text.RegularExpressions;
+using PlinkoHost;
 using UnityEngine;
 using Xunit;
 
@@ -71,6 +73,53 @@ namespace Tests
             Play.Start(Play.NewSave());
             Assert.Equal("Benchmark03: 5 labels: 5 TextMeshPro \"@\" at (0.0, 0.0)\n", Play.Do("demo bench 5 0"));
             Assert.Equal("Benchmark03: 3 labels: 3 TextMesh \"@\" at (0.0, 0.0)\n", Play.Do("demo bench 3 1"));
+        }
+
+        [Fact]
+        public void APegsBurstDestroysItselfAfterItsLifetime()
+        {
+            Play.Start(Play.NewSave());
+            Play.Do("wait 4", "press Continue", "touch down 540 1000", "touch up 540 1000", "wait 1");
+            var peg = Hits.Pegs()[0];
+            for (int i = peg.GetValue(); i > 0; i--)
+            {
+                Play.Do("hit " + peg.GetPosY() + " " + peg.GetPosX());
+            }
+            Assert.Matches("^AutoDestroy: \\w+Burst\\(Clone\\) lifetime 1s\n", Play.Do("demo autodestroy"));
+            Assert.Equal("AutoDestroy: none live\n", Play.Do("wait 1.1", "demo autodestroy"));
+        }
+
+        [Fact]
+        public void PopupsCloseOrCallBackAndTheSpinnerTurnsOnlyWhileTimeRuns()
+        {
+            Play.Start(Play.NewSave());
+            Assert.Equal("FTUEPegSpinner: 0.5s: peg 60 deg, text 0 deg; 0.5s more at time scale 0: peg 60 deg\n", Play.Do("demo spinner"));
+            Assert.Contains("MoreLevelsPopup", Play.Do("demo morelevels", "show"));
+            Assert.DoesNotContain("MoreLevelsPopup", Play.Do("press OK", "show"));
+            var log = new StringWriter();
+            var stderr = Console.Error;
+            Console.SetError(log);
+            try
+            {
+                Play.Do("demo video", "press Watch", "demo video", "press Cancel");
+            }
+            finally
+            {
+                Console.SetError(stderr);
+            }
+            Assert.Contains("WatchVideoForPowerUp: confirmed\nWatchVideoForPowerUp: cancelled\n", log.ToString().Replace("\r", ""));
+        }
+
+        [Fact]
+        public void AnalyticsAndPaymentWorkOffAndroidAndFailOnAMissingConfigAndEventsReachOnlyListeners()
+        {
+            Play.Start(Play.NewSave());
+            Assert.Contains("EventPush.InitTD(MediationConfiguration): done\nEventPush.PushEvent, PushEventWithLabel: done\n", Play.Do("demo push"));
+            Assert.Contains("EventPush.InitTD(Missing): SystemException: Failed to load project config file:Missing\n", Play.Do("demo push Missing"));
+            Assert.Contains("Payment.Init(MediationConfiguration): done\nPayment.Pause, Resume, DoPause, Exit: done\n", Play.Do("demo pay"));
+            Assert.Contains("Payment.Init(Missing): SystemException", Play.Do("demo pay Missing"));
+            Assert.Equal("GameplayEvents: no listeners: 0 raised; listening: GridHasChanged DiceGroupPlaced ActivateBomb TenMade TurnComplete AddToScore(5) GameOver Restart Undo(5) Save(5) NoMovesLeft\n",
+                Play.Do("demo events"));
         }
     }
 }

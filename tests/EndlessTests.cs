@@ -123,9 +123,11 @@ namespace Tests
         }
 
         [Fact]
-        public void GameOverReachesTheLevelFinishedScreenWhoseRestartAndHomeWork()
+        public void GameOverReachesTheLevelFinishedScreenWhoseRestartAndHomeWorkAndTheBestIsKept()
         {
             PlayFromHome();
+            Assert.Contains("CanResurrectionUI", RoundsToRevive());
+            Play.Do("press Yes", "wait 2.1");
             Assert.Contains("CanResurrectionUI", RoundsToRevive());
             int round = Scene.Game.GetRoundNumber(), xp = Mathf.CeilToInt(round * PlinkoGameSettingsManager.Instance.GetGameSettings().xpSystemSettings.xpModifier);
             string over = Play.Do("wait 5", "wait 1.5", "show");
@@ -138,7 +140,8 @@ namespace Tests
             Assert.DoesNotContain("LevelFinished", again);
             RoundsToRevive();
             Assert.Equal("", Play.Do("wait 2.5", "press No"));
-            Assert.Contains("LevelFinished", Play.Do("wait 1.5", "show"));
+            Assert.InRange(Scene.Game.GetRoundNumber(), 1, round - 1);
+            Assert.Contains("\"Round " + Scene.Game.GetRoundNumber() + "\" \"Best " + round + "\"", Play.Do("wait 1.5", "show"));
             Leave("Home");
             Assert.Contains("HomeMenu", Play.Show());
             Assert.Contains("round 1 ENDLESS", Play.Do("press Play", "show"));
@@ -235,13 +238,13 @@ namespace Tests
             Assert.True(Core.Audio.AudioManager.Instance.AudioEnabled);
             Assert.Contains("CanResurrectionUI", shown);
             Assert.Equal("5 3 9,4 2 9,1 1 9", Pegs());
-            shown = Play.Do("press Continue", "net on", "press Yes", "show");
+            shown = Play.Do("press Continue", "net on", "press Yes", "wait 2.1", "show");
             Assert.DoesNotContain("CanResurrectionUI", shown);
             Assert.Equal("3 3 9,2 2 9", Pegs());
             Assert.Equal(2, Object.FindObjectsOfType<Peg>().Length);
             Assert.Equal(1, PlayerPrefs.GetInt("ResurrectionNum"));
             Assert.Contains("CanResurrectionUI", RoundsToRevive());
-            Play.Do("press Yes");
+            Play.Do("press Yes", "wait 2.1");
             Assert.Equal(2, PlayerPrefs.GetInt("ResurrectionNum"));
             shown = RoundsToRevive();
             Assert.DoesNotContain("CanResurrectionUI", shown);

@@ -71,7 +71,7 @@ namespace Tests
             string shown = Play.Do("press PowerUp", "wait 1", "show");
             Assert.Contains("[Shotgun]", shown);
             Assert.Contains("[Laser off]", shown);
-            Play.Do("press Use", "wait 1.5", "press Continue", "wait 0.5");
+            Play.Do("press Use", "wait 3.5", "press Continue", "wait 0.5");
             Assert.Contains("cannon SHOTGUN balls 5 angle 0 spawns 3 arc 10/80/10", Play.Show());
             Fire();
             Assert.Equal(15, Hits.Balls().Count);
@@ -92,7 +92,7 @@ namespace Tests
             Assert.Contains("NoNetworkFTUE", shown);
             Assert.Contains("PowerUpSelectionRandomiser", shown);
             Assert.Contains("cannon NORMAL", shown);
-            Play.Do("net on", "press Continue", "press Use", "wait 1.5", "press Continue", "wait 0.5");
+            Play.Do("net on", "press Continue", "press Use", "wait 3.5", "press Continue", "wait 0.5");
             Assert.Contains("cannon LASER", Play.Show());
         }
 

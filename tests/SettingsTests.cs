@@ -152,7 +152,7 @@ namespace Tests
             Assert.Equal("in 14400s: Your game is waiting - Come back and finish your round!", Assert.Single(LocalPushNotification.Scheduled));
             long played = SaveDataManager.GetLong(BucketEndless.SESSION_SAVED_PLAYING_DURATION, 0);
             Assert.InRange(played, 2000, 6000);
-            Play.Do("app resume", "wait 1", "app pause");
+            Play.Do("wait 5", "app resume", "wait 1", "app pause");
             Assert.InRange(SaveDataManager.GetLong(BucketEndless.SESSION_SAVED_PLAYING_DURATION, 0) - played, 1000, 1200);
             Play.Do("app resume");
             Assert.Empty(LocalPushNotification.Scheduled);

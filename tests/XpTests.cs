@@ -66,7 +66,7 @@ namespace Tests
             Assert.Equal(2, Xp.GetLevel());
             var screen = Object.FindObjectOfType<XPRewardScreen>();
             Assert.Equal("ball_red", ((Image)Build.Get(screen, "m_cupImage")).sprite.name);
-            string open = Play.Do("press Box", "wait 1.5", "show");
+            string open = Play.Do("press Box", "wait 3.5", "show");
             Assert.Contains("[Equip]", open);
             Assert.DoesNotContain("[Close]", open);
             string after = Play.Do("press Equip", "wait 1", "show");
@@ -100,7 +100,7 @@ namespace Tests
         public void CloseAddsTheItemWithoutEquippingAndSendsTheNotification()
         {
             Assert.Contains("\"Green Cannon\" \"Common Cannon\"", Reward(2));
-            string open = Play.Do("press Box", "wait 1.5", "show");
+            string open = Play.Do("press Box", "wait 3.5", "show");
             Assert.Contains("[Equip] [Close]", open);
             LocalPushNotification.Scheduled.Clear();
             string after = Play.Do("press Close", "wait 1", "show");
@@ -114,7 +114,7 @@ namespace Tests
         public void EquippingACannonOrBackgroundSwapsItInPlay()
         {
             Reward(2);
-            Play.Do("press Box", "wait 1.5", "press Equip", "wait 2");
+            Play.Do("press Box", "wait 3.5", "press Equip", "wait 2");
             Assert.Contains("in play: ball Ball_ball_default, cannon Cannon_cannon_green, background Background_background_default", Play.Show());
             Own("background_night");
             Themes.EquipItem(Item("background_night"));
@@ -132,27 +132,44 @@ namespace Tests
             Assert.Contains("NoNetworkFTUE", shown);
             Assert.DoesNotContain("XPRewardScreen", shown);
             Assert.Equal(0, Owned("ball_red"));
+            Assert.Contains("sound on", shown);
             Assert.Contains("[TreasureBox \"1\"]", Play.Do("press Continue", "net on", "show"));
             Assert.Contains("XPRewardScreen", Play.Do("press TreasureBox", "wait 2", "show"));
+            Play.Start(Application.persistentDataPath);
+            Assert.Contains("sound on", Play.Show());
         }
 
         [Fact]
-        public void RerollSwapsTheItemForAnotherOnlyOnce()
+        public void RerollButtonSwapsTheItemForAnotherOnlyOnceAndEquipsTheNewOne()
         {
             Reward(1);
-            Play.Do("press Box", "wait 1.5");
-            var screen = Object.FindObjectOfType<XPRewardScreen>();
-            screen.OnRerollPressed();
-            string first = Play.Do("wait 0.6", "show");
+            Assert.Contains("[Reroll]", Play.Do("press Box", "wait 3.5", "show"));
+            string first = Play.Do("press Reroll", "wait 0.6", "show");
             Assert.DoesNotContain("Red Ball", first);
+            Assert.DoesNotContain("[Reroll]", first);
+            var screen = Object.FindObjectOfType<XPRewardScreen>();
             var item = (InventoryItem)Build.Get(screen, "m_item");
             screen.OnRerollPressed();
             Play.Do("wait 0.6");
             Assert.Same(item, Build.Get(screen, "m_item"));
+            Assert.Matches("in play: .*_" + item.clientID + "\\b", Play.Do("press Equip", "wait 1", "show"));
             for (int i = 0; i < 200; i++)
             {
                 Assert.NotEqual("cannon_green", Xp.CalculateItemToUnlock("cannon_green", true).clientID);
             }
+        }
+
+        [Fact]
+        public void OpenPressedDuringTheRevealOpensTheBoxWhenTheAdEnds()
+        {
+            Later();
+            Play.Do("press Play");
+            Xp.GiveXP(Xp.GetNextLevelXPForLevel());
+            for (int i = 0; i < 40 && !Play.Show().Contains("XPRewardScreen"); i++)
+            {
+                Play.Do("wait 0.1");
+            }
+            Assert.Contains("[Equip]", Play.Do("press Box", "wait 3", "show"));
         }
 
         [Fact]
