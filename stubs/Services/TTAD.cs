@@ -18,11 +18,13 @@ public class TTAD
     {
         foreach (var ad in s_playing.ToArray())
         {
-            if (Time.frameCount < ad.frame || Time.unscaledTime >= ad.end)
+            bool reset = Time.frameCount < ad.frame;
+            if (!reset && Time.unscaledTime < ad.end)
             {
-                s_playing.Remove(ad);
+                continue;
             }
-            if (Time.frameCount >= ad.frame && Time.unscaledTime >= ad.end)
+            s_playing.Remove(ad);
+            if (!reset)
             {
                 Console.WriteLine("Ad: rewarded ad played");
                 ad.rewarded?.Invoke();
