@@ -186,8 +186,9 @@ public class CanResurrectionUI : MonoBehaviour
             m_ClickOne = true;
         }))
         {
-            // When the ad cannot be shown, the panel stays open with its countdown stopped,
-            // clicks are allowed again and the sound muted for the ad comes back.
+            // When the ad cannot be shown, the panel stays open with its countdown stopped until
+            // the no-network popup's Continue starts it again (NoNetworkFTUE, num 1), clicks are
+            // allowed again and the sound muted for the ad comes back.
             FTUEManager.Instance.CreatemNoNetworkGOFTUE(1);
             if (_aodioActive)
             {

@@ -53,7 +53,7 @@ public class CannonLaser : Cannon
     protected override void Fire()
     {
         var ballCount = m_delegate.GetTotalBallCount();
-        m_numPerFrame = (float)ballCount / DECREASE_BALL_COUNT_TIME * Time.deltaTime;
+        m_numPerFrame = (float)ballCount / DECREASE_BALL_COUNT_TIME;
         m_laserBallCount = m_loadedBallsCount;
 
         m_hasCannonFired = true;
@@ -91,7 +91,7 @@ public class CannonLaser : Cannon
 
         if (!m_firedLaser && m_hasCannonFired)
         {
-            m_laserBallCount -= m_numPerFrame;
+            m_laserBallCount -= m_numPerFrame * Time.deltaTime;
             m_loadedBallsCount = Mathf.Clamp(Mathf.FloorToInt(m_laserBallCount), 0, int.MaxValue );
             m_text.text = m_loadedBallsCount.ToString();
             if ( m_loadedBallsCount <= 0 )

@@ -85,7 +85,7 @@ public class ChallengeMenu : XPBarScreen
         }
 
         float newWidth = m_grid.cellSize.x * m_grid.constraintCount + (m_grid.spacing.x * (m_grid.constraintCount - 1f));
-        float newHeight = yPos / m_grid.constraintCount + (m_grid.spacing.y * m_grid.constraintCount-1f);
+        float newHeight = yPos / m_grid.constraintCount + (m_grid.spacing.y * (m_grid.constraintCount - 1f));
         RectTransform content = m_grid.GetComponent<RectTransform>();
         content.sizeDelta = new Vector2(newWidth, newHeight);
 

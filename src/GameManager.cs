@@ -161,7 +161,7 @@ public class GameManager : MonoSingleton<GameManager>
             StopCoroutine(m_gameOverTimerCoroutine);
             m_gameOverTimerCoroutine = null;
         }
-		if (m_currentGameType == GameType.ENDLESS)
+		if (m_currentGameType == GameType.ENDLESS || m_currentGameType == GameType.FTUE && m_currentChallengeLevelObject == null)
 		{
 			MonoSingleton<SaveHelpers>.Instance.ClearEndlessSaveLevel();
 			SetupForPlayLevel(false);
@@ -454,7 +454,7 @@ public class GameManager : MonoSingleton<GameManager>
             m_gameOverVideoOpportunityMenu = null;
         }
 
-        StartCoroutine(GameOverAfterShowingPegsFall());
+        m_gameOverTimerCoroutine = StartCoroutine(GameOverAfterShowingPegsFall());
     }
 
     private IEnumerator GameOverAfterShowingPegsFall()

@@ -921,16 +921,18 @@ public class PegSpawner : PlinkoCore.PlinkoBaseBehaviour, Peg.IDelegate
                 pegSaveList.Add(peg.GetSaveState());
         }
 
+        var forceFieldSaveList = new List<Forcefield.SaveState>();
         foreach (var forceField in m_forcefield)
         {
             {
-                pegSaveList.Add(forceField.GetPegSaveState());
+                forceFieldSaveList.Add(new Forcefield.SaveState { m_pegX = forceField.GetGridPosX(), m_pegHeight = forceField.GetGridPosY() });
             }
         }
 
         var saveState = new SaveState()
         {
             pegSaveSaveList = pegSaveList,
+            forceFieldSaveSaveList = forceFieldSaveList,
         };
 
         return saveState;

@@ -9,10 +9,11 @@ public class SerializableDictionary<TKey, TValue> : Dictionary<TKey, TValue>, IS
     public List<TKey> _keys = new List<TKey>();
     public List<TValue> _values = new List<TValue>();
 
-    public Dictionary<TKey, TValue> _myDictionary = new Dictionary<TKey, TValue>();
+    public Dictionary<TKey, TValue> _myDictionary;
 
     public SerializableDictionary()
     {
+        _myDictionary = this;
     }
 
     public void OnBeforeSerialize()
@@ -29,7 +30,7 @@ public class SerializableDictionary<TKey, TValue> : Dictionary<TKey, TValue>, IS
 
     public void OnAfterDeserialize()
     {
-        _myDictionary = new Dictionary<TKey, TValue>();
+        _myDictionary.Clear();
         int count = Math.Min(_keys.Count, _values.Count);
         for (int i = 0; i != count; ++i)
         {

@@ -199,13 +199,13 @@ public class XPBar : UI.Screen
 
         float amountOfXPToGive = m_target - m_barValue;
         m_numPerFrame = xpSystemSettings.xpBarValueToGivePerFrame;
-        float timeToGiveXP = (amountOfXPToGive * m_numPerFrame) * Time.fixedDeltaTime;
+        float timeToGiveXP = (amountOfXPToGive / m_numPerFrame) * Time.fixedDeltaTime;
 
         m_maxTime = xpSystemSettings.xpBarMaxWaitTime;
 
         if (timeToGiveXP > m_maxTime)
         {
-            m_numPerFrame = timeToGiveXP / m_maxTime;
+            m_numPerFrame *= timeToGiveXP / m_maxTime;
         }
 
         m_floatTempBarValue = m_barValue;

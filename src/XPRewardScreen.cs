@@ -133,12 +133,17 @@ public class XPRewardScreen : UI.Screen
             m_item = itemToGivePlayer;
         }
 
-        // If no item comes back, the picture and texts keep whatever they showed before.
+        // If no item comes back, nothing is left to give: the screen closes on the next frame as after
+        // a close press, adding nothing.
         if (m_item != null)
         {
             m_itemInfo = MonoSingleton<InventoryItemThemeManager>.Instance.GetItemInformation( m_item);
 
             ConfigPopUp(shouldEquipBeFree);
+        }
+        else
+        {
+            Invoke(CloseCallback, 0f);
         }
 
 

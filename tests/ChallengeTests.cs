@@ -178,6 +178,9 @@ namespace Tests
             Assert.Contains("peg 2 4 SQUARE 1 held", next);
             Assert.Contains("forcefield 2 3 x 0.7", next);
             Assert.Contains("forcefield 2 4 x 2.1", next);
+            var saved = GameManager.Instance.m_pegSpawner.GenerateSaveState();
+            Assert.Equal(new[] { "2 3", "2 4" }, saved.forceFieldSaveSaveList.Select(f => f.m_pegHeight + " " + f.m_pegX));
+            Assert.DoesNotContain(saved.pegSaveSaveList, p => p.m_pegType == PegSpawner.TypeOfPegs.FORCE_FIELD);
         }
     }
 }

@@ -65,6 +65,8 @@ namespace Tests
         {
             Play.Start(Play.NewSave());
             Assert.Equal("SerializableDictionary: {\"_keys\":[\"red\",\"gold\"],\"_values\":[1,2]} -> red=1, gold=2\n", Play.Do("demo dict"));
+            var dict = new SerializableDictionary<string, int> { { "star", 3 } };
+            Assert.Equal(3, JsonUtility.FromJson<SerializableDictionary<string, int>>(JsonUtility.ToJson(dict))["star"]);
         }
 
         [Fact]

@@ -173,7 +173,7 @@ namespace Tests
         }
 
         [Fact]
-        public void LevelThresholdsComeFromTheSettingsAndXPStopsAtTheCap()
+        public void LevelThresholdsComeFromTheSettingsAndAtTheCapXPStopsAndABoxClosesEmpty()
         {
             string save = Later();
             Assert.Equal(20, Xp.GetNextLevelXPForLevel());
@@ -196,6 +196,10 @@ namespace Tests
             Xp.GiveXP(30);
             Assert.Equal(5, Xp.GetXP());
             Assert.Null(Xp.CalculateItemToUnlock());
+            PlayerPrefs.SetInt("TreasureBox", 1);
+            string shown = Play.Do("press Play", "press TreasureBox", "wait 3", "show");
+            Assert.DoesNotContain("XPRewardScreen", shown);
+            Assert.Contains("GameplayScreen", shown);
         }
 
         [Fact]

@@ -172,7 +172,7 @@ namespace Evrario
 
         public bool DoBankTransaction(string currencyId, int amount, string description="none")
         {
-            return AddMutation(ObjectType.BANK, TYPE_TRANSACTION, currencyId, amount, null);
+            return AddMutation(ObjectType.BANK, TYPE_TRANSACTION, currencyId, amount, description);
         }
 
         public bool DoInventoryTransaction(string inventoryCode, int amount)
@@ -252,6 +252,9 @@ namespace Evrario
                 }
 
                 SaveTransactionToDisk(temp);
+                List<Mutation> mutations = (type == ObjectType.BANK ? m_bankMutationTree : m_inventoryMutationTree)[objectkey];
+                mutations[mutations.Count - 1] = temp;
+                SetLastMutation(temp);
             }
 
             CheckIfNeedsSendToServer(amount);
@@ -264,6 +267,7 @@ namespace Evrario
                 m_positiveMutationCount = 0;
                 m_lastMutationIsValid = false;
             }
+            m_timeStamp = Core.Utils.Date.GetEpochTimeMills();
         }
 
         private void BumpMutationIndex()

@@ -33,6 +33,7 @@ namespace Core.Audio
         public AudioClipReference(string s, int i)
         {
             name = s;
+            id = i;
             isMain = true;
         }
     }

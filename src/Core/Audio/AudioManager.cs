@@ -356,7 +356,7 @@ namespace Core.Audio
             if (clip.audioClip == null)
                 return;
 
-            AudioSource.PlayClipAtPoint(clip.audioClip, Vector3.zero);
+            AudioSource.PlayClipAtPoint(clip.audioClip, position, clip.volume);
         }
 
         public AudioChannel GetChannel(int channel = 0)
@@ -378,9 +378,9 @@ namespace Core.Audio
         #region READ/WRITE
 
         /// <summary>
-        /// If the file is missing, or has no music key, the current flags (true unless already
-        /// changed) are written out. Once the music key is present, the SFX and audio keys are read
-        /// and cast to bool as well.
+        /// If the file is missing, unreadable or lacks one of the three keys, the current flags (true
+        /// unless already changed) are written out. Otherwise the music, SFX and audio keys are read
+        /// and cast to bool.
         /// </summary>
         private void ReadAudioSettingsFromFile()
         {
@@ -391,7 +391,7 @@ namespace Core.Audio
 
                 Hashtable hash = JSON.JsonDecode(fileText) as Hashtable;
 
-                if (hash.ContainsKey(MUSIC_KEY))
+                if (hash != null && hash.ContainsKey(MUSIC_KEY) && hash.ContainsKey(SFX_KEY) && hash.ContainsKey(AUDIO_KEY))
                 {
                     m_musicEnabled = (bool)hash[MUSIC_KEY];
                     m_sfxEnabled = (bool)hash[SFX_KEY];

@@ -55,7 +55,7 @@ namespace Core.XP
 
         protected override void OnDestroy()
         {
-            base.Start();
+            base.OnDestroy();
             EvrarioEvents.GameSettingsUpdated -= HandleRecievedGameSettings;
         }
 
