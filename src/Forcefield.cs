@@ -82,9 +82,9 @@ public class Forcefield : PlinkoBaseBehaviour
         }
     }
 
-    public Peg.SaveState GetPegSaveState()
+    public SaveState GetPegSaveState()
     {
-        return new Peg.SaveState(0, 0, 0, 0, 0f, 0, PegSpawner.TypeOfPegs.ROUND ) { m_pegType = PegSpawner.TypeOfPegs.FORCE_FIELD };
+        return m_saveState;
     }
 
     public int GetGridPosX()

@@ -925,7 +925,7 @@ public class PegSpawner : PlinkoCore.PlinkoBaseBehaviour, Peg.IDelegate
         foreach (var forceField in m_forcefield)
         {
             {
-                forceFieldSaveList.Add(new Forcefield.SaveState { m_pegX = forceField.GetGridPosX(), m_pegHeight = forceField.GetGridPosY() });
+                forceFieldSaveList.Add(forceField.GetPegSaveState());
             }
         }
 
