@@ -135,7 +135,7 @@ public class CanResurrectionUI : MonoBehaviour
         m_ClickOne = false;
         // Stops the countdown so it cannot auto-decline while the ad is pending.
         m_IsStart = false;
-        bool _aodioActive = false;
+        bool audioWasEnabled = false;
         EventPush.PushEvent("video_continue");
         #endregion
 
@@ -145,20 +145,20 @@ public class CanResurrectionUI : MonoBehaviour
         {
             Core.Audio.AudioManager.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_OFF, 0, 1f);
             Core.Audio.AudioManager.Instance.SetAudioEnable(false, true, true);
-            _aodioActive = true;
+            audioWasEnabled = true;
         }
         #endregion
 
-        // Both callbacks share _aodioActive, so sound is turned back on only if it was on before
+        // Both callbacks share audioWasEnabled, so sound is turned back on only if it was on before
         // the ad; the first callback continues the run, the second takes the decline path.
         if (!TTAD.instance.ShowRewardAd(()=>
         {
             #region 开启声音
-            if (_aodioActive)
+            if (audioWasEnabled)
             {
                 Core.Audio.AudioManager.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_ON, 0, 1f);
                 Core.Audio.AudioManager.Instance.SetAudioEnable(true, true, true);
-                _aodioActive = false;
+                audioWasEnabled = false;
             }
             #endregion
             SetActivity(false);                                 //关闭复活面板
@@ -172,11 +172,11 @@ public class CanResurrectionUI : MonoBehaviour
         }, () =>
         {
             #region 开启声音
-            if (_aodioActive)
+            if (audioWasEnabled)
             {
                 Core.Audio.AudioManager.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_ON, 0, 1f);
                 Core.Audio.AudioManager.Instance.SetAudioEnable(true, true, true);
-                _aodioActive = false;
+                audioWasEnabled = false;
             }
             #endregion
 
@@ -189,8 +189,8 @@ public class CanResurrectionUI : MonoBehaviour
             // When the ad cannot be shown, the panel stays open with its countdown stopped until
             // the no-network popup's Continue starts it again (NoNetworkFTUE, num 1), clicks are
             // allowed again and the sound muted for the ad comes back.
-            FTUEManager.Instance.CreatemNoNetworkGOFTUE(1);
-            if (_aodioActive)
+            FTUEManager.Instance.CreateNoNetworkFTUE(1);
+            if (audioWasEnabled)
             {
                 Core.Audio.AudioManager.Instance.SetAudioEnable(true, true, true);
             }

@@ -77,8 +77,8 @@ public class ExplosiveBall : Ball
 
     private void Explode()
     {
-        CircleCollider2D collidervar = this.GetComponent<CircleCollider2D>();
-        collidervar.enabled = false;
+        CircleCollider2D circleCollider = this.GetComponent<CircleCollider2D>();
+        circleCollider.enabled = false;
 
         Rigidbody2D body = this.GetComponent<Rigidbody2D>();
         body.bodyType = RigidbodyType2D.Static;

@@ -200,7 +200,7 @@ public class FTUEManager : MonoSingleton<FTUEManager>
 
     }
 
-    public void CreatemNoNetworkGOFTUE(int num)
+    public void CreateNoNetworkFTUE(int num)
     {
         if (m_noNetworkFTUE == null)
         {

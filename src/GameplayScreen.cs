@@ -112,7 +112,7 @@ public class GameplayScreen : XPBarScreen, PowerUpAvailable.IDelegate
 		{
 			return true;
 		}
-		return m_powerUpAvailable.gameObject.activeInHierarchy && RectTransformUtility.RectangleContainsScreenPoint(m_powerUpAvailable.GetHtArea(), touchPos, null);
+		return m_powerUpAvailable.gameObject.activeInHierarchy && RectTransformUtility.RectangleContainsScreenPoint(m_powerUpAvailable.GetHitArea(), touchPos, null);
 	}
 
 	public void TryShowFirstRoundsFTUE()

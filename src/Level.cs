@@ -68,10 +68,10 @@ public class Level : MonoBehaviour
             Destroy(m_bg);
         }
 
-        var bgHM = Core.Utils.MonoSingleton<InventoryItemThemeManager>.Instance;
-        var bgStuff = (BackgroundThemeAccessor)bgHM.GetCurrentlyEquippeditemFromCatagory("background");
+        var themeManager = Core.Utils.MonoSingleton<InventoryItemThemeManager>.Instance;
+        var backgroundTheme = (BackgroundThemeAccessor)themeManager.GetCurrentlyEquippeditemFromCatagory("background");
 
-        m_bg = Instantiate(bgStuff.background, m_backgroundContainer);
+        m_bg = Instantiate(backgroundTheme.background, m_backgroundContainer);
     }
 
     public void Initialise( Level.SaveState saveState )

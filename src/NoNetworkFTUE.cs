@@ -8,11 +8,11 @@ public class NoNetworkFTUE : MonoBehaviour
     [SerializeField]
     private Text m_text;
 
-    private int m_ClikeNum;
+    private int m_openedFrom;
 
-    public void Init(int num)
+    public void Init(int openedFrom)
     {
-        m_ClikeNum = num; 
+        m_openedFrom = openedFrom; 
     }
 
     public void OnContinuePressed()
@@ -20,10 +20,10 @@ public class NoNetworkFTUE : MonoBehaviour
         MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT, 2);
         FTUEManager.Instance.RemoveNoNetworkFTUE();
 
-        if(m_ClikeNum == 1)
+        if(m_openedFrom == 1)
         {
             CanResurrectionUI.Instance().m_IsStart = true;
-            m_ClikeNum = -1;
+            m_openedFrom = -1;
         }
     }
 }

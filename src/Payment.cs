@@ -4,7 +4,7 @@ using UnityEngine;
 public class Payment : MonoBehaviour {
     private static MediationConfiguration config = new MediationConfiguration();
 
-    private const string ObJ_NAME = "PAYMENT_UNDESTROY_GAMEOBJECT";
+    private const string OBJ_NAME = "PAYMENT_UNDESTROY_GAMEOBJECT";
 
     //支付
     private static AndroidJavaClass payUnityWrapper;
@@ -35,10 +35,10 @@ public class Payment : MonoBehaviour {
 
     private static void CreateDelegateObj()
     {
-        GameObject obj = GameObject.Find(ObJ_NAME);
+        GameObject obj = GameObject.Find(OBJ_NAME);
         if (obj == null)
         {
-            obj = new GameObject(ObJ_NAME);
+            obj = new GameObject(OBJ_NAME);
             obj.AddComponent<Payment>();
             GameObject.DontDestroyOnLoad(obj);
         }

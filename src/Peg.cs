@@ -453,16 +453,16 @@ public class Peg : PlinkoCore.PlinkoBaseBehaviour
     public void EnableColision( bool col )
     {
         var collider2D = gameObject.GetComponent<PolygonCollider2D>();
-        var circlrCollid2d = gameObject.GetComponent<CircleCollider2D>();
+        var circleCollider2D = gameObject.GetComponent<CircleCollider2D>();
 
         if ( collider2D != null )
         {
             collider2D.enabled = col;
         }
 
-        if ( circlrCollid2d != null )
+        if ( circleCollider2D != null )
         {
-            circlrCollid2d.enabled = col;
+            circleCollider2D.enabled = col;
         }
     }
 

@@ -285,9 +285,9 @@ public class PegSpawner : PlinkoCore.PlinkoBaseBehaviour, Peg.IDelegate
     {
         if (m_forcefield != null)
         {
-            foreach (var optHolder in m_forcefield)
+            foreach (var forcefield in m_forcefield)
             {
-                Destroy(optHolder.gameObject);
+                Destroy(forcefield.gameObject);
             }
 
             m_forcefield.Clear();

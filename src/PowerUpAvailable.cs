@@ -47,7 +47,7 @@ public class PowerUpAvailable : BaseBehaviour
         m_isFTUE = isFTUE;
     }
 
-	public RectTransform GetHtArea()
+	public RectTransform GetHitArea()
 	{
 		return m_hitArea;
 	}

@@ -235,7 +235,7 @@ public class PowerUpSelectionRandomiser : PowerUpSelection
 	{
 	}
 
-	public void SelectedBuntton(int bntNum)
+	public void SelectedBuntton(int buttonIndex)
 	{
         StopHighlightingPowerup();
 
@@ -247,10 +247,10 @@ public class PowerUpSelectionRandomiser : PowerUpSelection
 		m_selecionTime = powerUpSettings.randomTime;
 		m_maxFlashTimes = powerUpSettings.numberOfHighlightAnimations;
 
-		m_currentRandPowerUp = m_buttons[bntNum];
+		m_currentRandPowerUp = m_buttons[buttonIndex];
 		PlayHighlightAnim(m_currentRandPowerUp);
 
-		m_chosenPowerup = bntNum;
+		m_chosenPowerup = buttonIndex;
 	}
 
 	private void SuccessfulSpinAgain()
@@ -273,7 +273,7 @@ public class PowerUpSelectionRandomiser : PowerUpSelection
 	{
 		base.OnUsePowerupPressed();
 
-		bool _aodioActive = false;
+		bool audioWasEnabled = false;
 
 		MonoSingleton<GameManager>.Instance.m_LookAd = false;
         if (MonoSingleton<Core.Audio.AudioManager>.Instance.AudioEnabled)
@@ -281,31 +281,31 @@ public class PowerUpSelectionRandomiser : PowerUpSelection
             MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_OFF, 0, 1f);
             MonoSingleton<Core.Audio.AudioManager>.Instance.SetAudioEnable(false, true);
 
-            _aodioActive = true;
+            audioWasEnabled = true;
         }
 		if(!TTAD.instance.ShowRewardAd(()=>
 		{
-			if(_aodioActive)
+			if(audioWasEnabled)
 			{
 				MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_ON, 0, 1f);
 				MonoSingleton<Core.Audio.AudioManager>.Instance.SetAudioEnable(true, true);
-				_aodioActive = false;
+				audioWasEnabled = false;
 			}
 			
 			this.HandlePowerUpPicked();
 			MonoSingleton<GameManager>.Instance.m_LookAd = true;
         },()=>{
-			if(_aodioActive)
+			if(audioWasEnabled)
 			{
 				MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_ON, 0, 1f);
 				MonoSingleton<Core.Audio.AudioManager>.Instance.SetAudioEnable(true, true);
-				_aodioActive = false;
+				audioWasEnabled = false;
 			}
 			MonoSingleton<GameManager>.Instance.m_LookAd = true;
 		}))
 				{
 					MonoSingleton<GameManager>.Instance.SetCannonInteractionAllowed(false);		
-				    MonoSingleton<FTUEManager>.Instance.CreatemNoNetworkGOFTUE(-1);		
+				    MonoSingleton<FTUEManager>.Instance.CreateNoNetworkFTUE(-1);		
 				}
 	}
 

@@ -87,13 +87,13 @@ public class PowerUpSelectionSpinner : PowerUpSelection {
 	}
 
 	bool HasChanceOfAnoterPowerUp() {
-		bool post_results_check = false;
+		bool anyPowerUpLeft = false;
 		for(int i = 0; i < m_powerupProbabilities.Length; ++i) {
 			if (m_powerupProbabilities [i] > 0f) {
-				post_results_check = true;
+				anyPowerUpLeft = true;
 			}
 		}
-		return post_results_check;
+		return anyPowerUpLeft;
 	}
 
 	void ChoosePowerupAtRandom() {

@@ -332,7 +332,7 @@ public class XPRewardScreen : UI.Screen
     {
         // Records whether this press muted the audio, so the ad callbacks restore only what it
         // turned off.
-        bool _aodioActive = false;
+        bool audioWasEnabled = false;
 
         if (m_LookAd)
         {
@@ -340,7 +340,7 @@ public class XPRewardScreen : UI.Screen
             {
                 MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_OFF);
                 MonoSingleton<AudioManager>.Instance.SetAudioEnable(false, true, true);
-                _aodioActive = true;
+                audioWasEnabled = true;
             }
 
             // Cleared before the ad is requested, so further taps are ignored until close or equip
@@ -351,11 +351,11 @@ public class XPRewardScreen : UI.Screen
             if (!TTAD.instance.ShowRewardAd(
                 () =>
                 {
-                    if (_aodioActive)
+                    if (audioWasEnabled)
                     {
                         MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_ON);
                         MonoSingleton<AudioManager>.Instance.SetAudioEnable(true, true, true);
-                        _aodioActive = false;
+                        audioWasEnabled = false;
                     }
                     HideButton.SetActive(false);
                     // The guard keeps a late or repeated callback from replaying the open
@@ -372,11 +372,11 @@ public class XPRewardScreen : UI.Screen
                 },
                 () =>
                 {
-                    if (_aodioActive)
+                    if (audioWasEnabled)
                     {
                         MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_ON);
                         MonoSingleton<AudioManager>.Instance.SetAudioEnable(true, true, true);
-                        _aodioActive = false;
+                        audioWasEnabled = false;
                     }
                     HideButton.SetActive(false);
                     if (!m_isUnlockAnimPlaying && !m_hasOpened)
@@ -393,13 +393,13 @@ public class XPRewardScreen : UI.Screen
                 // When ShowRewardAd returns false, the sound muted for the ad comes back, cannon
                 // interaction is turned off, the screen closes through Hide, and the no-network FTUE
                 // is created.
-                if (_aodioActive)
+                if (audioWasEnabled)
                 {
                     MonoSingleton<AudioManager>.Instance.SetAudioEnable(true, true, true);
                 }
                 MonoSingleton<GameManager>.Instance.SetCannonInteractionAllowed(false);
                 Hide();
-                MonoSingleton<FTUEManager>.Instance.CreatemNoNetworkGOFTUE(-1);
+                MonoSingleton<FTUEManager>.Instance.CreateNoNetworkFTUE(-1);
             }
         }
     }
