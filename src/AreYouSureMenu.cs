@@ -43,21 +43,21 @@ public class AreYouSureMenu : PopupBase
 			
 			if (levelUnlockCount > 3)
 			{
-				int guideTime = PlayerPrefs.GetInt("NewGuidance");
+				int guidanceStage = PlayerPrefs.GetInt("NewGuidance");
 
-				if (guideTime < 6)
+				if (guidanceStage < 6)
 				{
-					guideTime = guideTime + 1;
+					guidanceStage = guidanceStage + 1;
 					
-					GameEvents.SendPowerUpSelectedEvent((GameManager.PowerUpType) guideTime, true);
+					GameEvents.SendPowerUpSelectedEvent((GameManager.PowerUpType) guidanceStage, true);
 				}
-				else if (guideTime == 6)
+				else if (guidanceStage == 6)
 				{
 					EventPush.PushEvent("all_powerup_unlocked");
-					guideTime = guideTime + 1;
+					guidanceStage = guidanceStage + 1;
 				}
 
-				PlayerPrefs.SetInt("NewGuidance", guideTime);
+				PlayerPrefs.SetInt("NewGuidance", guidanceStage);
 			}
 
 			PlayerPrefs.SetInt("_EndlessNumber", (levelUnlockCount = levelUnlockCount + 1));

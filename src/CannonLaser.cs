@@ -33,11 +33,11 @@ public class CannonLaser : Cannon
     [SerializeField]
     private GameObject m_chargePS;
 
-    private GameObject m_prefabLaserGO;
+    private GameObject m_laserGO;
 
     private bool m_firedLaser;
 
-    private float m_numPerFrame;
+    private float m_ballsPerSecond;
     private float m_laserBallCount;
 
     public override bool ShouldSpecialCannonBeRemoved()
@@ -53,7 +53,7 @@ public class CannonLaser : Cannon
     protected override void Fire()
     {
         var ballCount = m_delegate.GetTotalBallCount();
-        m_numPerFrame = (float)ballCount / DECREASE_BALL_COUNT_TIME;
+        m_ballsPerSecond = (float)ballCount / DECREASE_BALL_COUNT_TIME;
         m_laserBallCount = m_loadedBallsCount;
 
         m_hasCannonFired = true;
@@ -91,7 +91,7 @@ public class CannonLaser : Cannon
 
         if (!m_firedLaser && m_hasCannonFired)
         {
-            m_laserBallCount -= m_numPerFrame * Time.deltaTime;
+            m_laserBallCount -= m_ballsPerSecond * Time.deltaTime;
             m_loadedBallsCount = Mathf.Clamp(Mathf.FloorToInt(m_laserBallCount), 0, int.MaxValue );
             m_text.text = m_loadedBallsCount.ToString();
             if ( m_loadedBallsCount <= 0 )
@@ -106,18 +106,18 @@ public class CannonLaser : Cannon
     {
         yield return new WaitForSeconds(index * 0.1f * CHARGE_ANIM_TIME);
 
-        if (m_prefabLaserGO == null)
+        if (m_laserGO == null)
         {
-            m_prefabLaserGO = Instantiate(m_prefabLaserToFire, m_LaserSpawn);
+            m_laserGO = Instantiate(m_prefabLaserToFire, m_LaserSpawn);
         }
     }
 
     private void FireLaser()
     {
-        var baseLaser = m_prefabLaserGO.GetComponent<LaserBeam>();
+        var baseLaser = m_laserGO.GetComponent<LaserBeam>();
         baseLaser.OnFire(- m_spawnPos[0].transform.up, m_fireForce);
 
-        m_prefabLaserGO = null;
+        m_laserGO = null;
         MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.P_LASER_FIRED, 2);
 
     }

@@ -23,8 +23,8 @@ public class DeathPeg : Peg
                 {
                     var deathPegDir = Quaternion.FromToRotation(transform.up, -coll.contacts[0].normal);
                     var deathPegVFX = Instantiate(m_deathVFX, m_VFXSpawn);
-                    var deathPeg = deathPegVFX.GetComponent<DeathPegVFX>();
-                    deathPeg.PlayHitVFX(deathPegDir);
+                    var hitVFX = deathPegVFX.GetComponent<DeathPegVFX>();
+                    hitVFX.PlayHitVFX(deathPegDir);
                 }
                 _ball.DeathPegCollision();
                 

@@ -7,10 +7,10 @@ public class EndlessTUE : MonoBehaviour {
 
     [SerializeField] Text m_text;
 
-    public void Init(int m_time)
+    public void Init(int step)
     {
         m_text.text = TextManager.Get("NewText.tishi1");
-        if (m_time == 1)
+        if (step == 1)
             m_text.text = TextManager.Get("NewText.tishi2");
     }
     

@@ -124,9 +124,9 @@ public class GameManager : MonoSingleton<GameManager>
     {
         PlinkoScreenManager.PushScreen( PlinkoScreenManager.Screen.LOADING_SCREEN, false );
     }
-    private void InitFTUE(bool isEndlessFTUE)
+    private void InitFTUE(bool isChallengeMainGameMode)
     {
-        MonoSingleton<GameManager>.Instance.InitFTUELevel(isEndlessFTUE);
+        MonoSingleton<GameManager>.Instance.InitFTUELevel(isChallengeMainGameMode);
     }
 
     public void PlayFromHome()

@@ -160,11 +160,11 @@ public class Peg : PlinkoCore.PlinkoBaseBehaviour
             m_text.text = m_saveState.m_pegValue.ToString();
         }
 
-        SetupSoundToUse();
+        SetupVFXToUse();
 
     }
 
-    private void SetupSoundToUse()
+    private void SetupVFXToUse()
     {
         switch( m_saveState.m_colorIndex )
         {

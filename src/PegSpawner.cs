@@ -398,8 +398,8 @@ public class PegSpawner : PlinkoCore.PlinkoBaseBehaviour, Peg.IDelegate
             if (!m_isGameOver)
             {
                 var anyPegInGameOver = AnyPegsInGameOver();
-                var allKillBallDead = AllKillablePegsDead();
-                if (anyPegInGameOver == true && allKillBallDead == false)
+                var allKillablePegsDead = AllKillablePegsDead();
+                if (anyPegInGameOver == true && allKillablePegsDead == false)
                 {
                     m_isGameOver = true;
                     GameManager.Instance.GameOverChallengeMode(false);
@@ -446,8 +446,8 @@ public class PegSpawner : PlinkoCore.PlinkoBaseBehaviour, Peg.IDelegate
 
             if (AnyPegsInGameOver())
             {
-                var num = PlayerPrefs.GetInt("ResurrectionNum");
-                if(num < 2)
+                var resurrectionCount = PlayerPrefs.GetInt("ResurrectionNum");
+                if(resurrectionCount < 2)
                 {
                     CanResurrectionUI.Instance().SetActivity(true);
                     GameManager.Instance.SetCannonInteractionAllowed(false);
@@ -473,47 +473,47 @@ public class PegSpawner : PlinkoCore.PlinkoBaseBehaviour, Peg.IDelegate
 
                 if (m_pegs.Count > 0)
                 {
-                    int num = GetAllBallMaxHeight();
-                    if (num < 2)
+                    int maxPegHeight = GetMaxPegHeight();
+                    if (maxPegHeight < 2)
                     {
-                        if (num == 0)
+                        if (maxPegHeight == 0)
                         {
-                            StartCoroutine(LoadOneBalls(3));
+                            StartCoroutine(AddPegRows(3));
                         }
-                        if (num == 1)
+                        if (maxPegHeight == 1)
                         {
-                            StartCoroutine(LoadOneBalls(2));
+                            StartCoroutine(AddPegRows(2));
                         }
                     }
                     else
                     {
-                        StartCoroutine(LoadOneBalls(1));
+                        StartCoroutine(AddPegRows(1));
                     }
                 }
                 else
                 {
-                    StartCoroutine(LoadOneBalls(4));
+                    StartCoroutine(AddPegRows(4));
                 }
             }
         }
     }
 
-    private int GetAllBallMaxHeight()
+    private int GetMaxPegHeight()
     {
-        int num = 0;
+        int maxPegHeight = 0;
         for (int i = 0; i < m_pegs.Count; i++)
         {
-            if(num < m_pegs[i].GetSaveStatePegHeight)
+            if(maxPegHeight < m_pegs[i].GetSaveStatePegHeight)
             {
-                num = m_pegs[i].GetSaveStatePegHeight;
+                maxPegHeight = m_pegs[i].GetSaveStatePegHeight;
             }
         }
-        return num;
+        return maxPegHeight;
     }
 
-    IEnumerator LoadOneBalls(int AddNum)
+    IEnumerator AddPegRows(int rowCount)
     {
-        if(AddNum > 0)
+        if(rowCount > 0)
         {
             if(!m_NoBudgeActive)
             {
@@ -526,7 +526,7 @@ public class PegSpawner : PlinkoCore.PlinkoBaseBehaviour, Peg.IDelegate
             }
         }
 
-        if (AddNum > 1)
+        if (rowCount > 1)
         {
             yield return new WaitForSeconds(0.1f);
             if (!m_NoBudgeActive)
@@ -540,7 +540,7 @@ public class PegSpawner : PlinkoCore.PlinkoBaseBehaviour, Peg.IDelegate
             }
         }
 
-        if(AddNum > 2)
+        if(rowCount > 2)
         {
             yield return new WaitForSeconds(0.1f);
             if (!m_NoBudgeActive)
@@ -554,7 +554,7 @@ public class PegSpawner : PlinkoCore.PlinkoBaseBehaviour, Peg.IDelegate
             }
         }
 
-        if(AddNum > 3)
+        if(rowCount > 3)
         {
             yield return new WaitForSeconds(0.1f);
             if (!m_NoBudgeActive)
@@ -579,9 +579,9 @@ public class PegSpawner : PlinkoCore.PlinkoBaseBehaviour, Peg.IDelegate
     public void GameOverResurrection()
     {
 
-        var num = PlayerPrefs.GetInt("ResurrectionNum");
-        num = num + 1;
-        PlayerPrefs.SetInt("ResurrectionNum", num);
+        var resurrectionCount = PlayerPrefs.GetInt("ResurrectionNum");
+        resurrectionCount = resurrectionCount + 1;
+        PlayerPrefs.SetInt("ResurrectionNum", resurrectionCount);
 
         GameManager.Instance.SetCannonInteractionAllowed(true);
 

@@ -34,8 +34,8 @@ public class PowerUpSelectionRandomiser : PowerUpSelection
 		PlinkoServerObject.PlinkoGameSettings gameSettings = PlinkoGameSettingsManager.Instance.GetGameSettings();
 		PlinkoServerObject.PlinkoGameSettings.PowerUpSettings powerUpSettings = gameSettings.powerUpSettings;
 		int numPowerupUses = SaveDataManager.GetInt("power_up_num_uses", 0);
-		int powerupUsesCount = powerUpSettings.probabilities.Length;
-		int probArrayIndex = Mathf.Min(numPowerupUses, powerupUsesCount - 1);
+		int probabilityTableCount = powerUpSettings.probabilities.Length;
+		int probArrayIndex = Mathf.Min(numPowerupUses, probabilityTableCount - 1);
 		float[] probsToCopy = powerUpSettings.probabilities[probArrayIndex].turnProbabilities;
 		m_powerupProbabilities = new float[probsToCopy.Length];
 		for (int i = 0; i < probsToCopy.Length; i++)

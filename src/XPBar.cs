@@ -59,12 +59,12 @@ public class XPBar : UI.Screen
 	float m_TreasureBoxX;
 	bool _IsTurnTo=true;
 	float _TreasureBoxX;
-	Image m_XpNumImage;
-	Text m_XpNum;
+	Image m_treasureBoxCountImage;
+	Text m_treasureBoxCountText;
 
     private Action m_barInterruptCallback;
 
-	int m_treasureBox;
+	int m_treasureBoxCount;
 
     protected override void Awake()
     {
@@ -118,9 +118,9 @@ public class XPBar : UI.Screen
         XPManager.Instance.CheckLevelUpSinceReturning();
 		m_TreasureBoxX = m_TreasureBox.offsetMin.x;
 
-		m_XpNumImage = m_TreasureBox.transform.Find("Image").GetComponent<Image>();
-		m_XpNum = m_TreasureBox.transform.Find("Image").Find("Text").GetComponent<Text>();
-		m_XpNumImage.gameObject.SetActive (false);
+		m_treasureBoxCountImage = m_TreasureBox.transform.Find("Image").GetComponent<Image>();
+		m_treasureBoxCountText = m_TreasureBox.transform.Find("Image").Find("Text").GetComponent<Text>();
+		m_treasureBoxCountImage.gameObject.SetActive (false);
     }
 	void FixedUpdate()
 	{
@@ -130,12 +130,12 @@ public class XPBar : UI.Screen
 		if (GameManager.Instance.m_GoToCustomise) {
 			return;
 		}
-		m_treasureBox = PlayerPrefs.GetInt("TreasureBox");
-		if (m_treasureBox > 0) {
-			m_XpNumImage.gameObject.SetActive(true);
-			m_XpNum.text=m_treasureBox.ToString();
+		m_treasureBoxCount = PlayerPrefs.GetInt("TreasureBox");
+		if (m_treasureBoxCount > 0) {
+			m_treasureBoxCountImage.gameObject.SetActive(true);
+			m_treasureBoxCountText.text=m_treasureBoxCount.ToString();
 		} else {
-			m_XpNumImage.gameObject.SetActive (false);
+			m_treasureBoxCountImage.gameObject.SetActive (false);
 		}
 	}
 
@@ -292,7 +292,7 @@ public class XPBar : UI.Screen
 		if (GameManager.Instance.m_GoToCustomise) {
 			return;
 		}
-		if (m_treasureBox > 0) {
+		if (m_treasureBoxCount > 0) {
 
 			EventPush.PushEvent ("loot_box_click");
 			GameManager.Instance.m_LevelGetBox = false;
@@ -406,7 +406,7 @@ public class XPBar : UI.Screen
 			return;
 		}
 
-		if (m_treasureBox > 0) {
+		if (m_treasureBoxCount > 0) {
 			if (_TreasureBoxX < 4&&_IsTurnTo) {
 				_TreasureBoxX += Time.deltaTime *40;
 			} else {

@@ -353,10 +353,10 @@ namespace Core.XP
             {
                 if (!HasUnlockedThisItem(items[i]))
                 {
-                    ItemRarity item = InventoryItemManager.Instance.GetInventoryItemRarietyWithClientID(items[i].clientID);
-                    if (item != null)
+                    ItemRarity rarity = InventoryItemManager.Instance.GetInventoryItemRarietyWithClientID(items[i].clientID);
+                    if (rarity != null)
                     {
-                        totalWeight += item.weight;
+                        totalWeight += rarity.weight;
                         availableToUnlock.Add(items[i]);
                     }
                     else
@@ -376,8 +376,8 @@ namespace Core.XP
             {
                 for (int i = 0; i < availableToUnlock.Count; i++)
                 {
-                    ItemRarity item = InventoryItemManager.Instance.GetInventoryItemRarietyWithClientID(availableToUnlock[i].clientID);
-                    lastMin += item.weight;
+                    ItemRarity rarity = InventoryItemManager.Instance.GetInventoryItemRarietyWithClientID(availableToUnlock[i].clientID);
+                    lastMin += rarity.weight;
                     if (randomWeight <= lastMin)
                     {
                         // Returns the manager's item looked up by clientID rather than the list
@@ -436,7 +436,7 @@ namespace Core.XP
         /// </summary>
         public int NumberOfItemsLeftToUnlock()
         {
-            int num = 0;
+            int count = 0;
             int level = MonoSingleton<XPManager>.Instance.GetLevel();
             GameSettings.XPLevelSettings levelSettings = GetSettingsForLevel(level);
             for (int cat = 0; cat < levelSettings.categoryChance.Length; cat++)
@@ -451,12 +451,12 @@ namespace Core.XP
                     bool isDefault = MonoSingleton<InventoryItemThemeManager>.Instance.GetItemInformation(allItemsInCategory[itm].clientID).isDefault;
                     if (notUnlocked && !isDefault)
                     {
-                        num++;
+                        count++;
                     }
                 }
             }
 
-            return num;
+            return count;
         }
 
         /// <summary>
@@ -548,8 +548,8 @@ namespace Core.XP
                 }
                 else
                 {
-                    int num = MonoSingleton<InventoryItemManager>.Instance.GetPlayerInventoryQuantityOfInventoryItem(item);
-                    return num >= 1;
+                    int quantity = MonoSingleton<InventoryItemManager>.Instance.GetPlayerInventoryQuantityOfInventoryItem(item);
+                    return quantity >= 1;
                 }
             }
             
@@ -574,8 +574,8 @@ namespace Core.XP
                     }
                     else
                     {
-                        int num = MonoSingleton<InventoryItemManager>.Instance.GetPlayerInventoryQuantityOfInventoryItem(item);
-                        return num >= 1;
+                        int quantity = MonoSingleton<InventoryItemManager>.Instance.GetPlayerInventoryQuantityOfInventoryItem(item);
+                        return quantity >= 1;
                     }
                 }
             }
