@@ -71,7 +71,7 @@ public class Ball : PlinkoCore.PlinkoBaseBehaviour
         {
             if (Core.Utils.MonoSingleton<GameManager>.Instance.IsGameOver() == false)
             {
-                Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.INGAME_BALL_OUT, 5, 1f);
+                Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.INGAME_BALL_OUT, AudioChannels.CHANNEL_SFXOTHERBALLSOUNDS, 1f);
             }
             m_delegate.BallDead(this);
         }
@@ -83,7 +83,7 @@ public class Ball : PlinkoCore.PlinkoBaseBehaviour
             if (Core.Utils.MonoSingleton<GameManager>.Instance.IsGameOver() == false)
             {
                 Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.Play(AudioClips.INGAME_BALL_IN_LONG, 4);
-                Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.INGAME_BALL_IN, 5, 1f);
+                Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.INGAME_BALL_IN, AudioChannels.CHANNEL_SFXOTHERBALLSOUNDS, 1f);
             }
             Basket receptor = other.gameObject.GetComponentInParent<Basket>();
             receptor.CapturedBall();

@@ -99,13 +99,13 @@ public class BasketController : PlinkoBaseBehaviour
                 SetNewLevelForBonusRound(gameSettings.basketSettings.bumperBasketActiveTurns);
                 ChangeBasketFromPowerUpSelection(m_prefabBumperBasket);
                 m_basketType = BasketType.BUMPER;
-                Core.Utils.MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.P_BUMPER_EQUIPPED, 2, 1f);
+                Core.Utils.MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.P_BUMPER_EQUIPPED, AudioChannels.CHANNEL_SFX, 1f);
                 break;
             case GameManager.PowerUpType.BASKET_XL:
                 SetNewLevelForBonusRound(gameSettings.basketSettings.xlBasketActiveTurns);
                 ChangeBasketFromPowerUpSelection(m_prefabXLBasket);
                 m_basketType = BasketType.XL;
-                Core.Utils.MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.P_XLBASKET_EQUIPPED, 2, 1f);
+                Core.Utils.MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.P_XLBASKET_EQUIPPED, AudioChannels.CHANNEL_SFX, 1f);
                 break;
         }
     }

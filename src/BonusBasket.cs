@@ -28,13 +28,13 @@ public class BonusBasket : Basket
     {
         Core.Utils.MonoSingleton<GameManager>.Instance.AwardNewGameBall();
         m_uiAnimator.PlayAnimation(ANIM_BASKETFULL);
-        Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.B_BUCKET_REQUIREMENT_DONE, 2, 1f);
+        Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.B_BUCKET_REQUIREMENT_DONE, AudioChannels.CHANNEL_SFX, 1f);
         SaveDataManager.SetInt("BONUS_BASKET_BALL_COUNT", -1);
     }
 
     protected override void BallInBasketSound()
     {
-        Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.B_BUCKET_BALL_IN, 2, 1f);
+        Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.B_BUCKET_BALL_IN, AudioChannels.CHANNEL_SFX, 1f);
     }
 
     public override bool ShouldSpecialBasketBeRemoved()

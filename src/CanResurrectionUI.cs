@@ -143,7 +143,7 @@ public class CanResurrectionUI : MonoBehaviour
         GameManager.Instance.m_LookAd = false;
         if (Core.Audio.AudioManager.Instance.AudioEnabled)
         {
-            Core.Audio.AudioManager.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_OFF, 0, 1f);
+            Core.Audio.AudioManager.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_OFF, AudioChannels.CHANNEL_MASTER, 1f);
             Core.Audio.AudioManager.Instance.SetAudioEnable(false, true, true);
             audioWasEnabled = true;
         }
@@ -156,7 +156,7 @@ public class CanResurrectionUI : MonoBehaviour
             #region 开启声音
             if (audioWasEnabled)
             {
-                Core.Audio.AudioManager.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_ON, 0, 1f);
+                Core.Audio.AudioManager.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_ON, AudioChannels.CHANNEL_MASTER, 1f);
                 Core.Audio.AudioManager.Instance.SetAudioEnable(true, true, true);
                 audioWasEnabled = false;
             }
@@ -174,7 +174,7 @@ public class CanResurrectionUI : MonoBehaviour
             #region 开启声音
             if (audioWasEnabled)
             {
-                Core.Audio.AudioManager.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_ON, 0, 1f);
+                Core.Audio.AudioManager.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_ON, AudioChannels.CHANNEL_MASTER, 1f);
                 Core.Audio.AudioManager.Instance.SetAudioEnable(true, true, true);
                 audioWasEnabled = false;
             }

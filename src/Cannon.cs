@@ -241,7 +241,7 @@ public abstract class Cannon : PlinkoCore.PlinkoBaseBehaviour, Ball.IDelegate
 			m_balls.Add (script);
 
 			if (!MonoSingleton<GameManager>.Instance.IsGameOver ()) {
-				MonoSingleton<AudioManager>.Instance.PlayOneShot (AudioClips.INGAME_BALL_FIRED, 5);
+				MonoSingleton<AudioManager>.Instance.PlayOneShot (AudioClips.INGAME_BALL_FIRED, AudioChannels.CHANNEL_SFXOTHERBALLSOUNDS);
 			}
 		}
 

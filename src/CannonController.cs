@@ -177,7 +177,7 @@ public class CannonController : PlinkoCore.PlinkoBaseBehaviour, Cannon.IDelegate
 					} else {
 						m_cannonChangeTo = m_prefabCannonNormal;
 						m_uiAnimator.PlayAnimation (ANIM_CHANGECANNON);
-						Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot (AudioClips.POWERUP_CANNON_REPLACED, 2);
+						Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot (AudioClips.POWERUP_CANNON_REPLACED, AudioChannels.CHANNEL_SFX);
 					}
 
 					if (MonoSingleton<GameManager>.Instance.IsPowerUpAlwaysOn() && MonoSingleton<GameManager>.Instance.GetGameType () == GameManager.GameType.ENDLESS) {
@@ -202,7 +202,7 @@ public class CannonController : PlinkoCore.PlinkoBaseBehaviour, Cannon.IDelegate
 		yield return new WaitForSeconds( LASER_SWAP_DELAY );
 		m_cannonChangeTo = m_prefabCannonNormal;
 		m_uiAnimator.PlayAnimation (ANIM_CHANGECANNON);
-		Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot (AudioClips.POWERUP_CANNON_REPLACED, 2);
+		Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot (AudioClips.POWERUP_CANNON_REPLACED, AudioChannels.CHANNEL_SFX);
 	}
 
 	public void HandlePowerUpSelected( GameManager.PowerUpType powerUp )
@@ -215,22 +215,22 @@ public class CannonController : PlinkoCore.PlinkoBaseBehaviour, Cannon.IDelegate
 		case GameManager.PowerUpType.CANNON_SHOTGUN:
 			m_currentCannonTurn = gameSettings.cannonSettings.shotgunActiveTurns;
 			m_cannonChangeTo = m_prefabCannonShotgun;
-			Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot (AudioClips.P_SHOTGUN_EQUIPPED, 2);
+			Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot (AudioClips.P_SHOTGUN_EQUIPPED, AudioChannels.CHANNEL_SFX);
 			break;
 		case GameManager.PowerUpType.CANNON_EXTRA_AIM:
 			m_currentCannonTurn = gameSettings.cannonSettings.extraAimActiveTurns;
 			m_cannonChangeTo = m_prefabCannonExtraAim;
-			Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot (AudioClips.P_EXTRAAIM_EQUIPPED, 2);
+			Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot (AudioClips.P_EXTRAAIM_EQUIPPED, AudioChannels.CHANNEL_SFX);
 			break;
 		case GameManager.PowerUpType.CANNON_EXPLOSIVE:
 			m_currentCannonTurn = gameSettings.cannonSettings.explosiveActiveTurns;
 			m_cannonChangeTo = m_prefabCannonExplosive;
-			Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot (AudioClips.P_BOMB_EQUIPPED, 2);
+			Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot (AudioClips.P_BOMB_EQUIPPED, AudioChannels.CHANNEL_SFX);
 			break;
 		case GameManager.PowerUpType.CANNON_LASER:
 			m_currentCannonTurn = gameSettings.cannonSettings.laserActiveTurns;
 			m_cannonChangeTo = m_prefabCannonLaser;
-			Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot (AudioClips.P_LASER_EQUIPPED, 2);
+			Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot (AudioClips.P_LASER_EQUIPPED, AudioChannels.CHANNEL_SFX);
 			break;
 		default:
 			break;
@@ -244,7 +244,7 @@ public class CannonController : PlinkoCore.PlinkoBaseBehaviour, Cannon.IDelegate
 					MonoSingleton<GameManager>.Instance.SetCannonInteractionAllowed(true);
 				}
 			});
-			Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot (AudioClips.POWERUP_CANNON_REPLACED, 2);
+			Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot (AudioClips.POWERUP_CANNON_REPLACED, AudioChannels.CHANNEL_SFX);
 		}
 	}
 

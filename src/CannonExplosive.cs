@@ -29,6 +29,6 @@ public class CannonExplosive : Cannon
 	{
 		base.Fire ();
 
-		Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot (AudioClips.P_BOMB_FIRED, 2);
+		Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot (AudioClips.P_BOMB_FIRED, AudioChannels.CHANNEL_SFX);
 	}
 }

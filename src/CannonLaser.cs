@@ -118,7 +118,7 @@ public class CannonLaser : Cannon
         baseLaser.OnFire(- m_spawnPos[0].transform.up, m_fireForce);
 
         m_laserGO = null;
-        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.P_LASER_FIRED, 2);
+        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.P_LASER_FIRED, AudioChannels.CHANNEL_SFX);
 
     }
 
@@ -147,7 +147,7 @@ public class CannonLaser : Cannon
 
     public void AnimEventPlayChargingSound()
     {
-        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.P_LASER_CHARGED, 2);
+        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.P_LASER_CHARGED, AudioChannels.CHANNEL_SFX);
     }
 
 }

@@ -31,7 +31,7 @@ public class DeathPeg : Peg
                 // Sound
                 if (!GameManager.Instance.IsGameOver())
                 {
-                    MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.PEG_DEATH_HIT, 5);
+                    MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.PEG_DEATH_HIT, AudioChannels.CHANNEL_SFXOTHERBALLSOUNDS);
                 }
             }
         }

@@ -34,7 +34,7 @@ public class ExplosiveBall : Ball
         {
             FindAllPegsWithinExplosiveDistance();
             Explode();
-            Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.P_BOMB_HITANDEXPLODE, 2, 1f);
+            Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.P_BOMB_HITANDEXPLODE, AudioChannels.CHANNEL_SFX, 1f);
         }
     }
 

@@ -67,7 +67,7 @@ public class Forcefield : PlinkoBaseBehaviour
         // If this is the main game we should handle the collision
         if( Physics2D.autoSimulation )
         {
-            MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.PEG_FORCEFIELD_HIT, 5);
+            MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.PEG_FORCEFIELD_HIT, AudioChannels.CHANNEL_SFXOTHERBALLSOUNDS);
         }
         else
         {

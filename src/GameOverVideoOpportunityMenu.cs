@@ -11,13 +11,13 @@ public class GameOverVideoOpportunityMenu : PopupBase
 
     public void OnContinueWithVideoPressed()
     {
-        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT, 0, 1f);
+        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT, AudioChannels.CHANNEL_MASTER, 1f);
         MonoSingleton<GameManager>.Instance.ContinueFromGameOver();
     }
 
     public void OnWantsGameOverPressed()
     {
-        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT, 0, 1f);
+        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT, AudioChannels.CHANNEL_MASTER, 1f);
         MonoSingleton<GameManager>.Instance.GameOverNoContinue();
     }
 }

@@ -17,7 +17,7 @@ public class NoNetworkFTUE : MonoBehaviour
 
     public void OnContinuePressed()
     {
-        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT, 2);
+        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT, AudioChannels.CHANNEL_SFX);
         FTUEManager.Instance.RemoveNoNetworkFTUE();
 
         if(m_openedFrom == 1)

@@ -39,7 +39,7 @@ public class NormalBasket : Basket
         m_uiAnimator.PlayAnimation(ANIM_BALLCOUNTCOMPLETE, AnimCompleteBucketFull);
         if (!Core.Utils.MonoSingleton<GameManager>.Instance.IsGameOver())
         {
-            Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.INGAME_BONUSBALL_REQUIREMENT_DONE, 2, 1f);
+            Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.INGAME_BONUSBALL_REQUIREMENT_DONE, AudioChannels.CHANNEL_SFX, 1f);
         }
 
         if (Core.Utils.MonoSingleton<GameManager>.Instance.GetGameType() == GameManager.GameType.ENDLESS)

@@ -60,7 +60,7 @@ public class PauseMenu : PlinkoBaseBehaviour
 
 	public void OnRetryPressed()
 	{
-		MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_START, 0, 1f);
+		MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_START, AudioChannels.CHANNEL_MASTER, 1f);
 
 		if (MonoSingleton<GameManager>.Instance.GetGameType() == GameManager.GameType.ENDLESS)
 		{
@@ -74,7 +74,7 @@ public class PauseMenu : PlinkoBaseBehaviour
 
 	public void OnQuitPressed()
 	{
-		MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_BACK, 0, 1f);
+		MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_BACK, AudioChannels.CHANNEL_MASTER, 1f);
 		ConfirmQuit();
 	}
 
@@ -82,7 +82,7 @@ public class PauseMenu : PlinkoBaseBehaviour
 	{
 		if (MonoSingleton<AudioManager>.Instance.AudioEnabled)
 		{
-			MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_OFF, 0, 1f);
+			MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_OFF, AudioChannels.CHANNEL_MASTER, 1f);
 			MonoSingleton<AudioManager>.Instance.SetAudioEnable(false, true);
 
 			m_audioOffObject.SetActive(true);
@@ -90,7 +90,7 @@ public class PauseMenu : PlinkoBaseBehaviour
 		}
 		else
 		{
-			MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_ON, 0, 1f);
+			MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_ON, AudioChannels.CHANNEL_MASTER, 1f);
 			MonoSingleton<AudioManager>.Instance.SetAudioEnable(true, true);
 
 			m_audioOffObject.SetActive(false);
@@ -100,7 +100,7 @@ public class PauseMenu : PlinkoBaseBehaviour
 
 	public void OnPauseClosedPressed()
 	{
-		MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_BACK, 0, 1f);
+		MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_BACK, AudioChannels.CHANNEL_MASTER, 1f);
 		MonoSingleton<GameManager>.Instance.SetCannonInteractionAllowedFromPause(true);
 		MonoSingleton<GameManager>.Instance.UnPauseGame();
 	}

@@ -87,6 +87,6 @@ public class PegSpinner : Peg
 	
 	protected override void PlayPegSound()
 	{
-        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.PEG_SPINNING_HIT, 5, 1.0f);
+        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.PEG_SPINNING_HIT, AudioChannels.CHANNEL_SFXOTHERBALLSOUNDS, 1.0f);
 	}
 }

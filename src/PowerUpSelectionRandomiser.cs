@@ -109,7 +109,7 @@ public class PowerUpSelectionRandomiser : PowerUpSelection
 
 	private void HandleTimerFinished()
 	{
-		MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.POWERUP_SPINNER_SELECTED, 2, 1f);
+		MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.POWERUP_SPINNER_SELECTED, AudioChannels.CHANNEL_SFX, 1f);
 		PlayHighlightSelected(m_currentRandPowerUp);
 	}
 
@@ -130,7 +130,7 @@ public class PowerUpSelectionRandomiser : PowerUpSelection
 		UIAnimator anim = go.GetComponent<UIAnimator>();
 		anim.PlayAnimation(HIGHLIGHT_ANIM_NAME, OnAnimFinished);
 
-		MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.POWERUP_RANDOMISER_MOVE, 2, 1f);
+		MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.POWERUP_RANDOMISER_MOVE, AudioChannels.CHANNEL_SFX, 1f);
 	}
 
 	public void PlayHighlightSelected(GameObject go)
@@ -278,7 +278,7 @@ public class PowerUpSelectionRandomiser : PowerUpSelection
 		MonoSingleton<GameManager>.Instance.m_LookAd = false;
         if (MonoSingleton<Core.Audio.AudioManager>.Instance.AudioEnabled)
         {
-            MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_OFF, 0, 1f);
+            MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_OFF, AudioChannels.CHANNEL_MASTER, 1f);
             MonoSingleton<Core.Audio.AudioManager>.Instance.SetAudioEnable(false, true);
 
             audioWasEnabled = true;
@@ -287,7 +287,7 @@ public class PowerUpSelectionRandomiser : PowerUpSelection
 		{
 			if(audioWasEnabled)
 			{
-				MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_ON, 0, 1f);
+				MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_ON, AudioChannels.CHANNEL_MASTER, 1f);
 				MonoSingleton<Core.Audio.AudioManager>.Instance.SetAudioEnable(true, true);
 				audioWasEnabled = false;
 			}
@@ -297,7 +297,7 @@ public class PowerUpSelectionRandomiser : PowerUpSelection
         },()=>{
 			if(audioWasEnabled)
 			{
-				MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_ON, 0, 1f);
+				MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_ON, AudioChannels.CHANNEL_MASTER, 1f);
 				MonoSingleton<Core.Audio.AudioManager>.Instance.SetAudioEnable(true, true);
 				audioWasEnabled = false;
 			}

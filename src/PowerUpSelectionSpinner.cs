@@ -132,7 +132,7 @@ public class PowerUpSelectionSpinner : PowerUpSelection {
 	}
 
 	void OnSpinFinished() {
-		AudioManager.Instance.PlayOneShot(AudioClips.POWERUP_SPINNER_SELECTED, 2);
+		AudioManager.Instance.PlayOneShot(AudioClips.POWERUP_SPINNER_SELECTED, AudioChannels.CHANNEL_SFX);
 
 		string powerupName = m_powerupNames [(int)m_chosenPowerUpType];
 		m_powerUpNameText.text = TextManager.Get (powerupName);

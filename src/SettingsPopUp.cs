@@ -56,7 +56,7 @@ public class SettingsPopUp : MonoBehaviour {
 
 	public void Evaluation()
 	{		
-		AudioManager.Instance.PlayOneShot(AudioClips.MENU_SELECT, 2);	
+		AudioManager.Instance.PlayOneShot(AudioClips.MENU_SELECT, AudioChannels.CHANNEL_SFX);	
 	}
 
 	public void OnQuitPressed()

@@ -28,7 +28,7 @@ public class ShrinkPeg : Peg
                 // Channel 5 is used only if the AudioManager has more than five mixer-group
                 // channels. Otherwise the sound goes to the one-shot rotation, or to
                 // PlayClipAtPoint.
-                MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.PEG_SHRINK_HIT, 5);
+                MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.PEG_SHRINK_HIT, AudioChannels.CHANNEL_SFXOTHERBALLSOUNDS);
             }
         }
         else

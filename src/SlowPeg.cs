@@ -23,7 +23,7 @@ public class SlowPeg : Peg
             {
                 ball.AddHitPeg(gameObject.GetInstanceID());
                 ball.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
-                MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.PEG_SNAIL_HIT, 5);
+                MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.PEG_SNAIL_HIT, AudioChannels.CHANNEL_SFXOTHERBALLSOUNDS);
             }
         }
         else

@@ -60,7 +60,7 @@ public class Tutorial : MonoBehaviour {
     public void OnFinishPressed() {
 		GameManager.Instance.SetCannonInteractionAllowed (true);
 		if (!m_ftueTriggeredFromInGame) {
-			AudioManager.Instance.PlayOneShot (AudioClips.MENU_SELECT, 2);
+			AudioManager.Instance.PlayOneShot (AudioClips.MENU_SELECT, AudioChannels.CHANNEL_SFX);
 			GameManager.Instance.FinishTutorial ();
 		}
 		GameManager.Instance.SetTutorialToNull ();

@@ -32,7 +32,7 @@ public class Wall : PlinkoBaseBehaviour
                     // The integer overload of Random.Range excludes its maximum, so index ranges
                     // over 0 to 3.
                     int index = Random.Range(0, m_wallCollisionAudioClips.Length);
-                    MonoSingleton<AudioManager>.Instance.PlayOneShot(m_wallCollisionAudioClips[index], 5);
+                    MonoSingleton<AudioManager>.Instance.PlayOneShot(m_wallCollisionAudioClips[index], AudioChannels.CHANNEL_SFXOTHERBALLSOUNDS);
                 }
             }
         }

@@ -115,7 +115,7 @@ public class XPRewardScreen : UI.Screen
 
         m_shouldShowReollButton = showRerollButton;
 
-        MonoSingleton<AudioManager>.Instance.PlayOneShot(GIFT_BOX_FALLS, 2, 1);
+        MonoSingleton<AudioManager>.Instance.PlayOneShot(GIFT_BOX_FALLS, AudioChannels.CHANNEL_SFX, 1);
 
         UIEvents.SendXPRewardOpened();
 
@@ -216,7 +216,7 @@ public class XPRewardScreen : UI.Screen
         if (!m_rerolled && !m_isUnlockAnimPlaying)
         {
 
-            MonoSingleton<AudioManager>.Instance.PlayOneShot(AUDIO_REROLL_PRESSED, 2, 1);
+            MonoSingleton<AudioManager>.Instance.PlayOneShot(AUDIO_REROLL_PRESSED, AudioChannels.CHANNEL_SFX, 1);
             m_rerolled = true;
             // Clearing m_hasOpened lets the reveal and open sequence run again for the replacement
             // item.
@@ -362,7 +362,7 @@ public class XPRewardScreen : UI.Screen
                     // animation or rebuilding the buttons.
                     if (!m_isUnlockAnimPlaying && !m_hasOpened)
                     {
-                        MonoSingleton<AudioManager>.Instance.PlayOneShot(GIFT_BOX_SQUEEZE, 2, 1);
+                        MonoSingleton<AudioManager>.Instance.PlayOneShot(GIFT_BOX_SQUEEZE, AudioChannels.CHANNEL_SFX, 1);
                         m_hasOpened = true;
                         m_isUnlockAnimPlaying = true;
                         m_uiAnimator.PlayAnimation(ANIM_REWARDOPEN, RewardOpenLoop);
@@ -381,7 +381,7 @@ public class XPRewardScreen : UI.Screen
                     HideButton.SetActive(false);
                     if (!m_isUnlockAnimPlaying && !m_hasOpened)
                     {
-                        MonoSingleton<AudioManager>.Instance.PlayOneShot(GIFT_BOX_SQUEEZE, 2, 1);
+                        MonoSingleton<AudioManager>.Instance.PlayOneShot(GIFT_BOX_SQUEEZE, AudioChannels.CHANNEL_SFX, 1);
                         m_hasOpened = true;
                         m_isUnlockAnimPlaying = true;
                         m_uiAnimator.PlayAnimation(ANIM_REWARDOPEN, RewardOpenLoop);
@@ -411,7 +411,7 @@ public class XPRewardScreen : UI.Screen
         if (!m_isUnlockAnimPlaying)
         {
 
-            MonoSingleton<AudioManager>.Instance.PlayOneShot(AUDIO_NO_THANKS, 2, 1);
+            MonoSingleton<AudioManager>.Instance.PlayOneShot(AUDIO_NO_THANKS, AudioChannels.CHANNEL_SFX, 1);
             m_rerollButton.SetActive(false);
             m_noThanksButton.SetActive(false);
             TryShowLaterButton();
@@ -431,7 +431,7 @@ public class XPRewardScreen : UI.Screen
         {
             m_LookAd = true;
             m_isUnlockAnimPlaying = true;
-            MonoSingleton<AudioManager>.Instance.PlayOneShot(AUDIO_BACK, 2, 1);
+            MonoSingleton<AudioManager>.Instance.PlayOneShot(AUDIO_BACK, AudioChannels.CHANNEL_SFX, 1);
             m_didEquip = false;
             MonoSingleton<Evrario.MutationHistoryManager>.Instance.DoInventoryTransaction(m_item.code, 1);
             MonoSingleton<NotificationRefresher>.Instance.SendLocalNotification(m_item.clientID, INVENTORY);
@@ -461,7 +461,7 @@ public class XPRewardScreen : UI.Screen
             // Raised with no reset, so a second equip or close press during the exit does nothing.
             m_isUnlockAnimPlaying = true;
 
-            MonoSingleton<AudioManager>.Instance.PlayOneShot(AUDIO_EQUIP_PRESSED, 2, 1);
+            MonoSingleton<AudioManager>.Instance.PlayOneShot(AUDIO_EQUIP_PRESSED, AudioChannels.CHANNEL_SFX, 1);
             EquipItem();
         }
     }
@@ -497,7 +497,7 @@ public class XPRewardScreen : UI.Screen
         HideButton.SetActive(false);
         if (!m_isUnlockAnimPlaying && !m_hasOpened)
         {
-            MonoSingleton<AudioManager>.Instance.PlayOneShot(GIFT_BOX_SQUEEZE, 2, 1);
+            MonoSingleton<AudioManager>.Instance.PlayOneShot(GIFT_BOX_SQUEEZE, AudioChannels.CHANNEL_SFX, 1);
             m_hasOpened = true;
             m_isUnlockAnimPlaying = true;
             m_uiAnimator.PlayAnimation(ANIM_REWARDOPEN, RewardOpenLoop);
@@ -536,7 +536,7 @@ public class XPRewardScreen : UI.Screen
         }
         if(MonoSingleton<GameManager>.Instance.m_GoToCustomise)
         {
-            MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT, 2, 1);
+            MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT, AudioChannels.CHANNEL_SFX, 1);
             UI.Screen screen = PlinkoScreenManager.PushScreen(PlinkoScreenManager.Screen.CUSTOMIZATION_SCREEN, false);
             CustomiseScreen customiseScreen = screen.GetComponent<CustomiseScreen>();
             // The customise screen is given an empty close callback.

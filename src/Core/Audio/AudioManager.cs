@@ -359,7 +359,7 @@ namespace Core.Audio
             AudioSource.PlayClipAtPoint(clip.audioClip, position, clip.volume);
         }
 
-        public AudioChannel GetChannel(int channel = 0)
+        public AudioChannel GetChannel(int channel = CHANNEL_MASTER)
         {
             return m_channels[channel];
         }
@@ -438,11 +438,11 @@ namespace Core.Audio
         #endregion
 
         #region Pause/Unpause
-        public void PauseChannel(int channel = 0, float time = 0)
+        public void PauseChannel(int channel = CHANNEL_MASTER, float time = 0)
         {
             m_channels[channel].Pause(time);
         }
-        public void UnpauseChannel(int channel = 0, float time = 0)
+        public void UnpauseChannel(int channel = CHANNEL_MASTER, float time = 0)
         {
             m_channels[channel].Unpause(time);
         }
