@@ -60,7 +60,7 @@ public class AreYouSureMenu : PopupBase
 				PlayerPrefs.SetInt("NewGuidance", guidanceStage);
 			}
 
-			PlayerPrefs.SetInt("_EndlessNumber", (levelUnlockCount = levelUnlockCount + 1));
+			PlayerPrefs.SetInt("_EndlessNumber", levelUnlockCount + 1);
 		}
 	}
 }

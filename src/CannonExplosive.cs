@@ -18,8 +18,7 @@ public class CannonExplosive : Cannon
 	{
 		if( index == 0 )
 		{
-			GameObject ball = GameObject.Instantiate (m_prefabExplosiveBall, spawnPoint, Quaternion.identity, parent);
-			return ball;
+			return GameObject.Instantiate (m_prefabExplosiveBall, spawnPoint, Quaternion.identity, parent);
 		}
 
 		return base.CreateBallAtIndex (index, spawnPoint, parent);

@@ -53,7 +53,7 @@ public class CannonLaser : Cannon
     protected override void Fire()
     {
         var ballCount = m_delegate.GetTotalBallCount();
-        m_ballsPerSecond = (float)ballCount / DECREASE_BALL_COUNT_TIME;
+        m_ballsPerSecond = ballCount / DECREASE_BALL_COUNT_TIME;
         m_laserBallCount = m_loadedBallsCount;
 
         m_hasCannonFired = true;

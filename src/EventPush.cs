@@ -28,8 +28,7 @@ public class EventPush
 
     private static AndroidJavaObject getCurrentActivity()
     {
-        AndroidJavaObject activity = getUnityPlayer().GetStatic<AndroidJavaObject>("currentActivity");
-        return activity;
+        return getUnityPlayer().GetStatic<AndroidJavaObject>("currentActivity");
     }
     public static void InitTD(string assetPath)
     {

@@ -75,9 +75,7 @@ public class LevelManager : MonoSingleton<LevelManager>
         {
             PlinkoGameSettings settings = PlinkoGameSettingsManager.Instance.GetGameSettings();
 
-            int xpAmount = Mathf.CeilToInt(endlessLevel * settings.xpSystemSettings.xpModifier);
-
-            return xpAmount;
+            return Mathf.CeilToInt(endlessLevel * settings.xpSystemSettings.xpModifier);
         }
         return 0;
     }

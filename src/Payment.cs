@@ -29,8 +29,7 @@ public class Payment : MonoBehaviour {
 
     private static AndroidJavaObject getCurrentActivity()
     {
-        AndroidJavaObject activity = getUnityPlayer().GetStatic<AndroidJavaObject>("currentActivity");
-        return activity;
+        return getUnityPlayer().GetStatic<AndroidJavaObject>("currentActivity");
     }
 
     private static void CreateDelegateObj()

@@ -342,9 +342,7 @@ public class Peg : PlinkoCore.PlinkoBaseBehaviour
     {
         var gameSetting = PlinkoGameSettingsManager.Instance.GetGameSettings();
 
-        var rowsBelow = gameSetting.pegSpawnSettings.pegDeathHeight - m_saveState.m_pegHeight;
-
-        return rowsBelow;
+        return gameSetting.pegSpawnSettings.pegDeathHeight - m_saveState.m_pegHeight;
     }
 
     // Peg objects are different - FF pegs will return a modified save state - if you aim to use "GetSaveState" on a Peg do not cast 1:1

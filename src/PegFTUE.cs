@@ -52,9 +52,6 @@ public class PegFTUE : MonoBehaviour
                 m_pegSprites[0].SetActive(true);
                 break;
         }
-
-        string stripped = m_peg.ToString();
-        stripped.ToLower();
     }
 
     public void OnContinuePressed()

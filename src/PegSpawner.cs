@@ -208,11 +208,11 @@ public class PegSpawner : PlinkoCore.PlinkoBaseBehaviour, Peg.IDelegate
         foreach(var peg in m_pegs)
         {
             var type = peg.GetPegType();
-            if (!SaveHelpers.Instance.GetHasSeenPegFTUE((PegSpawner.TypeOfPegs)type))
+            if (!SaveHelpers.Instance.GetHasSeenPegFTUE(type))
             {
                 if (type != TypeOfPegs.ROUND && type != TypeOfPegs.SQUARE)
                 {
-                    FTUEManager.Instance.CreatePegFTUE((PegSpawner.TypeOfPegs)type);
+                    FTUEManager.Instance.CreatePegFTUE(type);
                     return;
                 }
             }
@@ -221,11 +221,11 @@ public class PegSpawner : PlinkoCore.PlinkoBaseBehaviour, Peg.IDelegate
         foreach (var peg in m_forcefield)
         {
             var type = TypeOfPegs.FORCE_FIELD;
-            if (!SaveHelpers.Instance.GetHasSeenPegFTUE((PegSpawner.TypeOfPegs)type))
+            if (!SaveHelpers.Instance.GetHasSeenPegFTUE(type))
             {
                 if (type != TypeOfPegs.ROUND && type != TypeOfPegs.SQUARE)
                 {
-                    FTUEManager.Instance.CreatePegFTUE((PegSpawner.TypeOfPegs)type);
+                    FTUEManager.Instance.CreatePegFTUE(type);
                     return;
                 }
             }
@@ -652,17 +652,13 @@ public class PegSpawner : PlinkoCore.PlinkoBaseBehaviour, Peg.IDelegate
     private Vector3 GetSpawnPos(int index, int y)
     {
         var xIndex = m_spawnPositionsOrder[index];
-        var positon = ScriptableAccessor.Instance.m_pegSettings.GetPositionForGrid(xIndex, y);
-
-        return positon;
+        return ScriptableAccessor.Instance.m_pegSettings.GetPositionForGrid(xIndex, y);
     }
 
     private int GetPegValue()
     {
         var gameSettings = PlinkoGameSettingsManager.Instance.GetGameSettings();
-        var pegValue = gameSettings.pegSpawnSettings.GetPegValue(GameManager.Instance.GetRoundNumber());
-
-        return pegValue;
+        return gameSettings.pegSpawnSettings.GetPegValue(GameManager.Instance.GetRoundNumber());
     }
 
     private GameObject GetPegPrefabTypeEndless(out TypeOfPegs pegType)

@@ -157,8 +157,6 @@ public class PowerUpSelectionRandomiser : PowerUpSelection
 		PowerUpMenuItem powerUpSelection = m_buttons[m_chosenPowerup].GetComponent<PowerUpMenuItem>();
 
 		m_selectedCallback.Invoke(powerUpSelection.GetItemType());
-		string result = powerUpSelection.GetItemType().ToString();
-		result.ToLower();
 
 		GameEvents.SendPowerUpSelectedEvent((GameManager.PowerUpType)m_chosenPowerup, false);
 		switch (m_chosenPowerup)

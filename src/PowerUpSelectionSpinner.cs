@@ -156,9 +156,6 @@ public class PowerUpSelectionSpinner : PowerUpSelection {
 	void HandlePowerUpPicked() {
 		m_selectedCallback (m_chosenPowerUpType);
 		GameEvents.SendPowerUpSelectedEvent (m_chosenPowerUpType, false);
-
-		var powerupType = m_chosenPowerUpType.ToString ();
-		powerupType.ToLower ();
 	}
 
 	public override void OnSpinAgainPressed() {

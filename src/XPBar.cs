@@ -437,7 +437,7 @@ public class XPBar : UI.Screen
 
     private void HandleXPBarAnimInterrupt()
     {
-        float percentageBarValue = m_target / (float)m_barMax;
+        float percentageBarValue = m_target / m_barMax;
         
         m_barAnim.Play(ANIM_XPBAR0TO100PERCENT, 0, percentageBarValue);
         SetText(m_target);
@@ -445,7 +445,7 @@ public class XPBar : UI.Screen
 
     private void HandleUpdateXP()
     {
-        float percentageBarValue = m_barValue / (float)m_barMax;
+        float percentageBarValue = m_barValue / m_barMax;
 
         m_barAnim.Play(ANIM_XPBAR0TO100PERCENT, 0, percentageBarValue);
         SetText(m_barValue);
@@ -453,8 +453,7 @@ public class XPBar : UI.Screen
 
     private void UpdateToolTip()
     {
-        int amount = 0;
-        amount = m_barMax - (int)m_barValue;
+        int amount = m_barMax - (int)m_barValue;
         m_xpBarText.text = string.Format(TextManager.Get("XPBar.ToolTipText"), amount.ToString());
     }
 

@@ -329,9 +329,7 @@ namespace Core.XP
                     }
                 }
 
-                InventoryItem unlockItem = GetItemToUnlockFromList(allItemsInCategory);
-
-                return unlockItem;
+                return GetItemToUnlockFromList(allItemsInCategory);
             }
 
             return null;
@@ -771,15 +769,13 @@ namespace Core.XP
         /// </summary>
         public bool DoesUserHaveRateUsGiveAway()
         {
-            bool hasItem = MonoSingleton<XPManager>.Instance.HasUnlockedThisItem(GetRateUsGiveAwayItem());
-            return hasItem;
+            return MonoSingleton<XPManager>.Instance.HasUnlockedThisItem(GetRateUsGiveAwayItem());
         }
 
 
         public InventoryItem GetRateUsGiveAway()
         {
-            InventoryItem item = MonoSingleton<InventoryItemManager>.Instance.GetInventoryItemWithClientID(GetRateUsGiveAwayItem());
-            return item;
+            return MonoSingleton<InventoryItemManager>.Instance.GetInventoryItemWithClientID(GetRateUsGiveAwayItem());
         }
         
 
@@ -829,9 +825,7 @@ namespace Core.XP
                 }
             }
 
-            InventoryItem itemToAward = GetItemToUnlockFromList(allAvailableItems);
-
-            return itemToAward;
+            return GetItemToUnlockFromList(allAvailableItems);
         }
     }
 }

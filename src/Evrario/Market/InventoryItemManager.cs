@@ -94,8 +94,7 @@ namespace Evrario.Market
 
 		Inventory GetInventoryObjectFromCache()
 		{
-			Inventory inventory = null;
-			return inventory;
+			return null;
 		}
 
 		public bool HasPurchasedProduct(Product product)
