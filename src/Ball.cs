@@ -22,14 +22,14 @@ public class Ball : PlinkoCore.PlinkoBaseBehaviour
         m_collidedPegs.Add(pegToAdd);
     }
 
-    public void RemoveHitPeg(int pegToAdd)
+    public void RemoveHitPeg(int pegId)
     {
-        m_collidedPegs.Remove(pegToAdd);
+        m_collidedPegs.Remove(pegId);
     }
 
-    public bool HasBallCollidedBefore(int pegToAdd)
+    public bool HasBallCollidedBefore(int pegId)
     {
-        return m_collidedPegs.Contains(pegToAdd);
+        return m_collidedPegs.Contains(pegId);
     }
 
     private void FixedUpdate()
@@ -82,7 +82,7 @@ public class Ball : PlinkoCore.PlinkoBaseBehaviour
             newText.transform.SetParent(Core.Utils.MonoSingleton<GameManager>.Instance.GetBallTransform());
             if (Core.Utils.MonoSingleton<GameManager>.Instance.IsGameOver() == false)
             {
-                Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.Play(AudioClips.INGAME_BALL_IN_LONG, 4);
+                Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.Play(AudioClips.INGAME_BALL_IN_LONG, AudioChannels.CHANNEL_SFXCHORE);
                 Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.INGAME_BALL_IN, AudioChannels.CHANNEL_SFXOTHERBALLSOUNDS, 1f);
             }
             Basket receptor = other.gameObject.GetComponentInParent<Basket>();

@@ -18,21 +18,21 @@ public class CanResurrectionUI : MonoBehaviour
     public Image m_Mask;
 
     private float m_Time = 0;
-    private int m_Times = 0;
-    private float m_ConstantNum = 0;
+    private int m_NextMaskStep = 0;
+    private float m_MaskStepInterval = 0;
 
     public bool m_IsStart = false;
 
-    private Text m_NoBntText;
-    private float m_TextColorInitNum = 0;                   //文本显示背景色透明度初始值
+    private Text m_NoButtonText;
+    private float m_NoButtonTextAlpha = 0;                   //文本显示背景色透明度初始值
 
-    private bool m_TextGradient = true;                     //文本显示渐变
+    private bool m_NoButtonFadingIn = true;                     //文本显示渐变
     
     /// <summary>
     /// Guards ButtonYesEvent against repeat clicks; it is cleared on accept and set back once an ad
     /// callback runs or the ad cannot be shown.
     /// </summary>
-    private bool m_ClickOne = true;
+    private bool m_YesClickAllowed = true;
 
     public CanResurrectionUI() { }
 
@@ -48,7 +48,7 @@ public class CanResurrectionUI : MonoBehaviour
         m_NoButton.onClick.AddListener(ButtonNoEvent);
 
         // Expects a child named Text with a Text component under the decline button.
-        m_NoBntText = m_NoButton.transform.Find("Text").GetComponent<Text>();
+        m_NoButtonText = m_NoButton.transform.Find("Text").GetComponent<Text>();
     }
 
     public void GameReset()
@@ -57,13 +57,13 @@ public class CanResurrectionUI : MonoBehaviour
         m_NoButton.interactable = false;                    //让按钮不可用
         m_Mask.fillAmount = 1;
         m_Time = 0;
-        m_Times = 1;
-        // With 1/2.4 ≈ 0.417 s per step and m_Times starting at 1, the mask loses 0.085 at about
+        m_NextMaskStep = 1;
+        // With 1/2.4 ≈ 0.417 s per step and m_NextMaskStep starting at 1, the mask loses 0.085 at about
         // 0.42 s, 0.83 s, 1.25 s and so on, about twelve steps by five seconds.
-        m_ConstantNum = 1f / 2.4f;                                 //计算出一格时间
-        m_NoBntText.color = new Color(0, 1, 1, 1);          //按钮文本
-        m_TextGradient = true;
-        m_TextColorInitNum = 0;
+        m_MaskStepInterval = 1f / 2.4f;                                 //计算出一格时间
+        m_NoButtonText.color = new Color(0, 1, 1, 1);          //按钮文本
+        m_NoButtonFadingIn = true;
+        m_NoButtonTextAlpha = 0;
     }
 
     void Update()
@@ -74,24 +74,24 @@ public class CanResurrectionUI : MonoBehaviour
             {
                 m_Time += Time.deltaTime;
                 //更新剩余时间
-                if (m_Time >= m_ConstantNum * m_Times)
+                if (m_Time >= m_MaskStepInterval * m_NextMaskStep)
                 {
-                    m_Times++;
+                    m_NextMaskStep++;
                     m_Mask.fillAmount -= 0.085f;
                 }
 
                 //文本设置渐变显示
-                if (m_Time >= 1 && m_TextGradient == true)
+                if (m_Time >= 1 && m_NoButtonFadingIn == true)
                 {
                     //渐变显示
                     m_NoButton.gameObject.SetActive(true);
                     // Alpha rises by deltaTime·255/280 per frame, about 0.91 per second, so it
                     // reaches 140/255 ≈ 0.55 roughly 0.6 s after the fade starts, near 1.6 s into
                     // the countdown.
-                    m_NoBntText.color = new Color(255, 255, 255, m_TextColorInitNum += Time.deltaTime / 2f / (140f / 255f) );
-                    if (m_NoBntText.color.a >= 140f / 255f)
+                    m_NoButtonText.color = new Color(255, 255, 255, m_NoButtonTextAlpha += Time.deltaTime / 2f / (140f / 255f) );
+                    if (m_NoButtonText.color.a >= 140f / 255f)
                     {
-                        m_TextGradient = false;                
+                        m_NoButtonFadingIn = false;                
                     }
                 }
             }
@@ -125,14 +125,14 @@ public class CanResurrectionUI : MonoBehaviour
 
     public void ButtonYesEvent()
     {
-        if(m_ClickOne == false)
+        if(m_YesClickAllowed == false)
         {
             return;
         }
 
         #region 通知
         //通知游戏数据统计以及后端分析
-        m_ClickOne = false;
+        m_YesClickAllowed = false;
         // Stops the countdown so it cannot auto-decline while the ad is pending.
         m_IsStart = false;
         bool audioWasEnabled = false;
@@ -167,7 +167,7 @@ public class CanResurrectionUI : MonoBehaviour
             #region 继续游戏
             EventPush.PushEvent("video_continue_success");
             GameManager.Instance.m_LookAd = true;
-            m_ClickOne = true;
+            m_YesClickAllowed = true;
             #endregion
         }, () =>
         {
@@ -183,7 +183,7 @@ public class CanResurrectionUI : MonoBehaviour
             SetActivity(false);                                 //关闭复活面板
             GameManager.Instance.m_LookAd = true;
             ButtonNoEvent();
-            m_ClickOne = true;
+            m_YesClickAllowed = true;
         }))
         {
             // When the ad cannot be shown, the panel stays open with its countdown stopped until
@@ -196,7 +196,7 @@ public class CanResurrectionUI : MonoBehaviour
             }
 
             GameManager.Instance.m_LookAd = true;
-            m_ClickOne = true;
+            m_YesClickAllowed = true;
         }
     }
 

@@ -253,15 +253,14 @@ public class XPRewardScreen : UI.Screen
             return false;
         }
 
-        int numberOfLefts = MonoSingleton<XPManager>.Instance.NumberOfItemsLeftToUnlock();
+        int itemsLeftToUnlock = MonoSingleton<XPManager>.Instance.NumberOfItemsLeftToUnlock();
         // All three must hold. For example, with one item left to unlock, or after a reroll, or
         // offline, the button is hidden.
-        bool conditionsMet = numberOfLefts > 1 && !m_rerolled && Application.internetReachability != NetworkReachability.NotReachable;
+        bool conditionsMet = itemsLeftToUnlock > 1 && !m_rerolled && Application.internetReachability != NetworkReachability.NotReachable;
         if (conditionsMet)
         {
             m_rerollButton.SetActive(true);
-            bool shitAdsAreShownToPlayer = false;
-            return shitAdsAreShownToPlayer;
+            return false;
         }
 
         m_rerollButton.SetActive(false);
