@@ -219,9 +219,7 @@ public abstract class Cannon : PlinkoCore.PlinkoBaseBehaviour, Ball.IDelegate
 
 	public void SetupForNextLevel ()
 	{
-		var ballCount = m_delegate.GetTotalBallCount ();
-
-		m_loadedBallsCount = ballCount;
+		m_loadedBallsCount = m_delegate.GetTotalBallCount ();
 
 		m_text.text = m_loadedBallsCount.ToString();
 	}
@@ -255,9 +253,7 @@ public abstract class Cannon : PlinkoCore.PlinkoBaseBehaviour, Ball.IDelegate
 
 	protected virtual GameObject CreateBallAtIndex( int index, Vector3 spawnPoint, Transform parent ) 
 	{
-		GameObject ball = GameObject.Instantiate (m_prefabBallToFire, spawnPoint, Quaternion.identity, parent);
-
-		return ball;
+		return GameObject.Instantiate (m_prefabBallToFire, spawnPoint, Quaternion.identity, parent);
 	}
 
 	// Create a ball used for simulation and initialise it
@@ -439,9 +435,7 @@ public abstract class Cannon : PlinkoCore.PlinkoBaseBehaviour, Ball.IDelegate
 
 		Physics2D.autoSimulation = true;
 
-		Vector3[] points2D = points.ToArray ();
-
-		return points2D;
+		return points.ToArray ();
 	}
 
 	private void CheckForRoundOver()

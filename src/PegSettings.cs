@@ -24,8 +24,7 @@ public class PegSettings : ScriptableObject
 
         float refx = posStart.transform.position.x + (pegSpacing * x);
 
-        Vector3 result = new Vector3(refx, m_startHeight + y * m_rowSpacing, 0);
-        return result;
+        return new Vector3(refx, m_startHeight + y * m_rowSpacing, 0);
     }
 
     public Forcefield.Alignment GetAligment(int height)

@@ -232,9 +232,7 @@ public class SaveHelpers : MonoSingleton<SaveHelpers>
     public bool IsMuted()
     {
         // An unset value means not muted.
-        bool mute = SaveDataManager.GetBool(BucketAudio.IS_MUTED_KEY, false);
-
-        return mute;
+        return SaveDataManager.GetBool(BucketAudio.IS_MUTED_KEY, false);
     }
     public void SetIsMuted(bool isMuted)
     {

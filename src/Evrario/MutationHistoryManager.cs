@@ -219,19 +219,15 @@ namespace Evrario
 
         private bool IsRequiredNewTransaction(ObjectType type, string mutationType, string objectkey, int amount)
         {
-            bool result = true;
-            result = type != ObjectType.BANK || amount < 0 || !m_lastMutationIsValid ||
+            return type != ObjectType.BANK || amount < 0 || !m_lastMutationIsValid ||
                 m_lastMutation.objectType != type || m_lastMutation.objectKey != objectkey || m_lastMutation.type != mutationType;
-
-            return result;
         }
         private void AddMutationInternal(ObjectType type, string mutationType, string objectkey, int amount, string description)
         {
             bool newTransaction = IsRequiredNewTransaction(type, mutationType, objectkey, amount);
 
             if (newTransaction) {
-                Mutation mutation;
-                mutation = new Mutation();
+                Mutation mutation = new Mutation();
                 mutation.mutationIndex = m_currentMutationIndex;
                 mutation.amount = amount;
                 mutation.type = mutationType;
@@ -357,9 +353,7 @@ namespace Evrario
         private Mutation LoadTransactionFromDisk(int transactionId)
         {
             string json = PlayerPrefs.GetString(TRANSACTION + transactionId);
-            Mutation transaction = JsonUtility.FromJson<Mutation>(json);
-            return transaction;
-
+            return JsonUtility.FromJson<Mutation>(json);
         }
         #endregion
 
@@ -378,9 +372,7 @@ namespace Evrario
         bool TimeOut()
         {
             long currTime = Core.Utils.Date.GetEpochTimeMills();
-            bool success = (currTime - m_timeStamp > m_timeOutMax);
-
-            return success;
+            return currTime - m_timeStamp > m_timeOutMax;
         }
 
         private void ComposeAllServerMutationsList(ref List<Mutation> mutationList, Dictionary<string, List<Mutation>> mutationTree)
