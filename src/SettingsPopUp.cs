@@ -4,11 +4,7 @@ using UnityEngine.UI;
 using Core.Utils;
 using Core.Audio;
 
-using UnityEngine.UI;
-
 using Core.Localisation;
-using Core.Utils;
-using Core.Audio;
 using System;
 
 public class SettingsPopUp : MonoBehaviour {

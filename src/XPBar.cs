@@ -56,9 +56,9 @@ public class XPBar : UI.Screen
     private float m_xpBarSFXVolume = 1f;
     private bool m_MainSceneToRewardUI;
 	public RectTransform m_TreasureBox;
-	float m_TreasureBoxX;
-	bool _IsTurnTo=true;
-	float _TreasureBoxX;
+	float m_TreasureBoxStartX;
+	bool m_TreasureBoxMovingRight=true;
+	float m_TreasureBoxWobbleX;
 	Image m_treasureBoxCountImage;
 	Text m_treasureBoxCountText;
 
@@ -116,7 +116,7 @@ public class XPBar : UI.Screen
         UIEvents.XPRewardClosed += XPRewardScreenClosed;
 
         XPManager.Instance.CheckLevelUpSinceReturning();
-		m_TreasureBoxX = m_TreasureBox.offsetMin.x;
+		m_TreasureBoxStartX = m_TreasureBox.offsetMin.x;
 
 		m_treasureBoxCountImage = m_TreasureBox.transform.Find("Image").GetComponent<Image>();
 		m_treasureBoxCountText = m_TreasureBox.transform.Find("Image").Find("Text").GetComponent<Text>();
@@ -407,16 +407,16 @@ public class XPBar : UI.Screen
 		}
 
 		if (m_treasureBoxCount > 0) {
-			if (_TreasureBoxX < 4&&_IsTurnTo) {
-				_TreasureBoxX += Time.deltaTime *40;
+			if (m_TreasureBoxWobbleX < 4&&m_TreasureBoxMovingRight) {
+				m_TreasureBoxWobbleX += Time.deltaTime *40;
 			} else {
-				_IsTurnTo = false;
-				_TreasureBoxX -= Time.deltaTime *40;
-				if (_TreasureBoxX < -4) {
-					_IsTurnTo=!_IsTurnTo;
+				m_TreasureBoxMovingRight = false;
+				m_TreasureBoxWobbleX -= Time.deltaTime *40;
+				if (m_TreasureBoxWobbleX < -4) {
+					m_TreasureBoxMovingRight=!m_TreasureBoxMovingRight;
 				}
 			}
-			m_TreasureBox.offsetMin = new Vector2 (m_TreasureBoxX+_TreasureBoxX, m_TreasureBox.offsetMin.y);
+			m_TreasureBox.offsetMin = new Vector2 (m_TreasureBoxStartX+m_TreasureBoxWobbleX, m_TreasureBox.offsetMin.y);
 		}
 	}
 	
