@@ -1,4 +1,4 @@
-// Jobs 8 and 7 (pegs): challenge mode and the special pegs, and the rules they rest on.
+// Challenge mode and the special pegs, and the rules they rest on.
 using System.Linq;
 using PlinkoHost;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Job 17: scene components and example scripts, run in the start's scene through its `demo` command.
+// Scene components and example scripts, run in the start's scene through its `demo` command.
 using System;
 using System.IO;
 using System.Text.RegularExpressions;

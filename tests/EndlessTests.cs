@@ -1,4 +1,4 @@
-// Jobs 3, 4 and 5: endless rounds, a saved round that comes back and game over, and the rules they rest on.
+// Endless rounds, a saved round that comes back and game over, and the rules they rest on.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;

@@ -1,4 +1,4 @@
-// Job 16: first-time popups and the tutorial, and the rules they rest on (which popup each condition brings, per-type keys, the cannon lock).
+// First-time popups and the tutorial, and the rules they rest on (which popup each condition brings, per-type keys, the cannon lock).
 using System.Text.RegularExpressions;
 using Core.Utils;
 using PlinkoServerObject;

@@ -1,4 +1,4 @@
-// Job 6 (power-ups) and the explosive ball and laser of job 7: bonus basket, both selections, each power-up's effect and turns, the description popup.
+// Power-ups, the explosive ball and the laser: bonus basket, both selections, each power-up's effect and turns, the description popup.
 using System.Collections.Generic;
 using System.Linq;
 using PlinkoHost;

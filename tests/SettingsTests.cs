@@ -1,4 +1,4 @@
-// Jobs 9, 12, 13, 14 and 15: pause menu, settings popup and sound, back key, app pause and resume, save data; and the audio and bucket rules they rest on.
+// Pause menu, settings popup and sound, back key, app pause and resume, save data; and the audio and bucket rules they rest on.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Jobs 1 and 2: start-up and the home screen, and the screen stack, save buckets and singletons they rest on.
+// Start-up and the home screen, and the screen stack, save buckets and singletons they rest on.
 using Core.Utils;
 using UI;
 using UnityEngine;

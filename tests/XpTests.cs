@@ -1,4 +1,4 @@
-// Jobs 10 and 11: XP and the level-up reward box, the customise screen, and the rules they rest on.
+// XP and the level-up reward box, the customise screen, and the rules they rest on.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
