@@ -82,7 +82,7 @@ public class Forcefield : PlinkoBaseBehaviour
         }
     }
 
-    public SaveState GetPegSaveState()
+    public SaveState GetSaveState()
     {
         return m_saveState;
     }

@@ -921,7 +921,7 @@ public class PegSpawner : PlinkoCore.PlinkoBaseBehaviour, Peg.IDelegate
         foreach (var forceField in m_forcefield)
         {
             {
-                forceFieldSaveList.Add(forceField.GetPegSaveState());
+                forceFieldSaveList.Add(forceField.GetSaveState());
             }
         }
 
